@@ -124,8 +124,8 @@ namespace PririRo
         {
             trackModel.labelNodeCount++;
             String recordCount = "";
-            // Counts 1–9 get their own action; from the 10th label node on, "more10" is sent.
-            if (trackModel.labelNodeCount >= 10)
+            // Counts 1–10 get their own action; 11 and above send "more10".
+            if (trackModel.labelNodeCount > 10)
             {
                 recordCount = "more10";
             }

@@ -118,6 +118,8 @@ namespace PririRo
                 MMTrackManager.InitTracker("tengxun", "1.1.4");
 
                 MMZGIOMgr.Init();
+                // Mono has no shell32, so only the SHChangeNotify after the registry writes fails.
+                try { registerFileType(); } catch (DllNotFoundException) { }
                 LoadingForm loading = new LoadingForm();
                 loading.Show();
                 String[] cmdLine = System.Environment.GetCommandLineArgs();

@@ -36,12 +36,12 @@ namespace PririRo.Inner
         {
             SQLiteConnection db = MMSqliteDataManager.ShareManager().DataBase;
             // Joins a transaction the caller already opened, so the caller's commit or rollback
-            // also covers these rows. Otherwise it opens its own; an exception in saveData skips
-            // the Commit and leaves that transaction open.
+            // also covers these rows. Otherwise it opens its own; an exception in saveData rolls
+            // that transaction back and is passed on.
             if (!db.IsInTransaction)
             {
                 db.BeginTransaction();
-                saveData();
+                try { saveData(); } catch { db.Rollback(); throw; }
                 db.Commit();
             }
             else

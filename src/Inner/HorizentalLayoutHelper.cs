@@ -308,7 +308,7 @@ namespace PririRo.Inner
                 selfWidth += xGap;
                 selfHeitht += yGap;
             }
-            int interhalRow = LayoutHelper.NodeXGap;
+            int interhalRow = NodeXGap;
             // A folded node is sized as a leaf, so its hidden children are neither measured nor
             // placed.
             if (subChildNodes.Count > 0 && !node.IsFold)
@@ -351,7 +351,7 @@ namespace PririRo.Inner
         /// </summary>
         internal override void LayoutNodeAndSubnodes(MMBaseNode node, Point origin, bool animated)
         {
-            DralaTorPage ParentPage = node.ParentPage;
+            MindNetPage ParentPage = node.ParentPage;
             Point nodePoint = new Point(0, 0);
             if (node.ParentNode == null)
             {

@@ -59,10 +59,8 @@ namespace PririRo.Inner
                     string name = dic["name"];
                     string size = dic["size"];
                     FontStyle style = (FontStyle)Convert.ToInt32(dic["style"]);
-                    // The size is read as an integer, so a stored size such as "10.5" throws. That
-                    // lands in the catch below, leaving the font and every later field at their
-                    // defaults.
-                    font = new Font(name, Convert.ToInt32(size),style);
+                    // The size is stored as the Font gives it, in the invariant culture, e.g. "10.5".
+                    font = new Font(name, Convert.ToSingle(size, System.Globalization.CultureInfo.InvariantCulture),style);
                 }
                 if (nodeTable.textColor.Length > 0)
                 {

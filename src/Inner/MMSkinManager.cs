@@ -1,4 +1,3 @@
-using MindNet.DataModel.Model;
 using PririRo.Common;
 using System;
 using System.Collections.Generic;

@@ -37,17 +37,20 @@ namespace PririRo.Inner
         }
         
         /// <summary>
-        /// Actions recorded while action runs become one undo step. If action throws, the commit is
-        /// skipped.
+        /// Actions recorded while action runs become one undo step. The transaction is committed
+        /// even if action throws.
         /// </summary>
         public void runActionInUndoTransaction(Action action)
         {
             this.actionManager.CreateTransaction();
-
-            action();
-            
-            this.actionManager.CommitTransaction();
-
+            try
+            {
+                action();
+            }
+            finally
+            {
+                this.actionManager.CommitTransaction();
+            }
         }
 
         /// <summary>

@@ -358,7 +358,7 @@ namespace PririRo.Inner
         /// </summary>
         internal override void LayoutNodeAndSubnodes(MMBaseNode node, Point origin, bool animated)
         {
-            DralaTorPage ParentPage = node.ParentPage;
+            MindNetPage ParentPage = node.ParentPage;
             Point nodePoint ;
             if (node.ParentNode == null)
             {
@@ -375,7 +375,7 @@ namespace PririRo.Inner
                     // The root is centred on the page plus the default left margin; if the page is
                     // narrower than the root, the root starts at x 0. Either way it is 50 pixels
                     // from the top.
-                    x = (pageWidth - node.Width) / 2 + DralaTorPage.defLeftMargin;
+                    x = (pageWidth - node.Width) / 2 + MindNetPage.defLeftMargin;
                 }
 
                 nodePoint = new Point(x, 50);

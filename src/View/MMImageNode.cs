@@ -29,6 +29,7 @@ namespace PririRo.View
             _imageMaxWidth = defImageMaxWidth;
             LoadImage(nodeModel.contentImage);
             this.DoubleBuffered = true;
+            _printDoc = new PrintDocument(); _printDoc.PrintPage += _printDoc_PrintPage;
         }
 
         #region 成员属性
@@ -414,7 +415,7 @@ namespace PririRo.View
         /// </summary>
         private static int defImageMaxWidth = 600;
 
-        private PrintDocument _printDoc;
+        internal PrintDocument _printDoc;
 
         private void _printDoc_PrintPage(object sender, PrintPageEventArgs e)
         {

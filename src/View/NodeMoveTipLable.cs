@@ -109,7 +109,7 @@ namespace PririRo.View
 
         private SolidBrush getBrush()
         {
-            return new SolidBrush( DefaultBackColor );
+            return new SolidBrush( DefBackColor );
         }
 
         protected override void Dispose( bool disposing )

@@ -5,11 +5,7 @@ using GuiLabs.Undo;
 using PririRo;
 using PririRo.Inner;
 
-using PririRo.Inner.HttpM;
-using PririRo.Inner.OperationManager;
-using PririRo.Inner.Sheet;
 using ICSharpCode.SharpZipLib.Zip;
-using CSkin;
 using PririRo.Properties;
 
 namespace PririRo.View

@@ -1,0 +1,10 @@
+namespace PririRo.Inner
+{
+    // 节点文字对齐方式
+    internal enum MMTextAlignment
+    {
+        Left,
+        Center,
+        Right,
+    }
+}

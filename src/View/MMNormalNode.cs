@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Reflection;
+using System.Windows.Forms;
+using PririRo.Inner;
+
+namespace PririRo.View
+{
+    /// <summary>
+    /// 文本节点：NormalNodeBackLevel 为背景，ContentLabel 显示文字，TextBox 编辑文字
+    /// </summary>
+    internal class MMNormalNode : MMBaseNode
+    {
+        internal MMNormalNode(MMNodeModel nodeModel, MindNetPage parentPage, MMBaseNode parentNode)
+            : base(nodeModel, parentPage, parentNode)
+        {
+            initInnerControl();
+            _mouseDownNotice = new MouseDownNotice(this);
+        }
+
+        #region 成员属性
+
+        internal string Id { get { return NodeModel.identifier; } }
+        internal TextBox TextBox { get; set; }
+        internal Label ContentLabel { get; set; }
+        internal PictureBox AddNormalNodeBtn { get; set; }
+        internal PictureBox AddNoteNodeBtn { get; set; }
+        internal PictureBox ExpendButton { get; set; }
+        internal PictureBox ChildMapReturnBtn { get; set; }
+        internal PictureBox ChildMapSign { get; set; }
+
+        //子导图的根节点显示返回父导图按钮
+        internal bool HasChildMapReturnBtn
+        {
+            get { return Level == 0 && ParentPage.MapModel.sourceNodeModel != null; }
+        }
+
+        internal bool HasChildNode
+        {
+            get { return NodeModel.subNodeModels.Count > 0; }
+        }
+
+        private bool _containsChildMap;
+        internal bool ContainsChildMap
+        {
+            get { return _containsChildMap; }
+            set { _containsChildMap = value; ChildMapSign.Visible = value; }
+        }
+
+        private bool _editing;
+        internal bool Editing
+        {
+            get { return _editing; }
+            set
+            {
+                _editing = value;
+                if (value)
+                {
+                    TextBox.Text = ContentLabel.Text;
+                    TextBox.Show();
+                    TextBox.BringToFront();
+                    ContentLabel.Hide();
+                }
+                else
+                {
+                    NodeModel.nodeString = TextBox.Text;
+                    ContentLabel.Text = TextBox.Text;
+                    TextBox.Hide();
+                    ContentLabel.Show();
+                }
+            }
+        }
+
+        internal bool TextBoxSizeChangEnable { get; set; }
+        internal int TextBoxMinWidth { get; set; }
+
+        private MouseDownNotice _mouseDownNotice;
+
+        internal static string CtrlName_TextBox = "TextBox";
+        internal static string CtrlName_ContentLabel = "ContentLabel";
+        private static int defContentMaxWidth = 200;
+
+        #endregion
+
+        #region 初始化
+
+        private void initInnerControl()
+        {
+            BackCtrl = new NormalNodeBackLevel();
+            BackCtrl.Name = CtrlName_BackCtrl;
+            BackCtrl.TargetNode = this;
+            Controls.Add(BackCtrl);
+
+            Font font = NodeModel.font ?? new Font("微软雅黑", ParentPage.LayoutHelper.NormalFontSize);
+            HorizontalAlignment align = NodeModel.alignment == MMTextAlignment.Left ? HorizontalAlignment.Left
+                : NodeModel.alignment == MMTextAlignment.Right ? HorizontalAlignment.Right : HorizontalAlignment.Center;
+
+            TextBox = new TextBox { Name = CtrlName_TextBox, Multiline = true, BorderStyle = BorderStyle.None, Font = font, TextAlign = align, Visible = false };
+            TextBox.TextChanged += (s, e) => ContentLabel.Text = TextBox.Text;
+            ContentLabel = new Label { Name = CtrlName_ContentLabel, AutoSize = true, Font = font, Text = NodeModel.nodeString };
+            int width;
+            if (NodeModel.customContentWidth == null || !NodeModel.customContentWidth.TryGetValue(ParentPage.GetLayoutName(), out width))
+            {
+                width = defContentMaxWidth;
+            }
+            ContentLabel.MaximumSize = new Size(width, 0);
+            ContentLabel.SizeChanged += ContentLabel_SizeChanged;
+            forwardMouseEvents(ContentLabel, BackCtrl);
+
+            int btnSize = ParentPage.LayoutHelper.AddBtnSize;
+            AddNormalNodeBtn = new PictureBox { Size = new Size(btnSize, btnSize), Visible = false };
+            AddNoteNodeBtn = new PictureBox { Size = new Size(btnSize, btnSize), Visible = false };
+            ExpendButton = new PictureBox { Size = new Size(btnSize, btnSize), Cursor = Cursors.Hand };
+            ExpendButton.Paint += ExpendButton_Paint;
+            ExpendButton.Click += ExpendButton_Click;
+
+            int backBtnSize = ParentPage.LayoutHelper.BackBtnSize;
+            ChildMapReturnBtn = new PictureBox { Size = new Size(backBtnSize * 2, backBtnSize), BackColor = Color.SteelBlue, Cursor = Cursors.Hand, Visible = false };
+            Util.AddToolTip(ChildMapReturnBtn, "返回父导图");
+            ChildMapReturnBtn.Click += (s, e) => ParentPage.Target.OpenMap(((MMMapModel)ParentPage.MapModel.sourceNodeModel.mapModel).identifier);
+            ChildMapSign = new PictureBox { Size = new Size(backBtnSize, backBtnSize), BackColor = Color.Orange, Cursor = Cursors.Hand };
+            Util.AddToolTip(ChildMapSign, "打开子导图");
+            ChildMapSign.Click += (s, e) => ParentPage.Target.OpenMap(((MMMapModel)NodeModel.contentMapModels[0]).identifier);
+            ContainsChildMap = NodeModel.contentMapModels != null && NodeModel.contentMapModels.Count > 0;
+
+            // 文字控件与按钮盖在背景控件上，位置相对于节点
+            Controls.AddRange(new Control[] { AddNormalNodeBtn, AddNoteNodeBtn, ExpendButton, ChildMapReturnBtn, ChildMapSign, ContentLabel, TextBox });
+            BackCtrl.SendToBack();
+
+            TextBoxMinWidth = 20;
+            TextBoxSizeChangEnable = true;
+            ContentLabel_SizeChanged(null, null);
+        }
+
+        /// <summary>
+        /// 文字标签盖在背景上，鼠标事件转给背景控件处理（拖动、双击编辑、右键菜单）
+        /// </summary>
+        private static void forwardMouseEvents(Control from, Control to)
+        {
+            foreach (string name in new[] { "MouseDown", "MouseMove", "MouseUp", "MouseDoubleClick" })
+            {
+                MethodInfo raise = typeof(Control).GetMethod("On" + name, BindingFlags.NonPublic | BindingFlags.Instance);
+                MouseEventHandler handler = (s, e) =>
+                {
+                    raise.Invoke(to, new object[] { new MouseEventArgs(e.Button, e.Clicks, e.X + from.Left - to.Left, e.Y + from.Top - to.Top, e.Delta) });
+                    from.ContextMenu = to.ContextMenu;
+                };
+                typeof(Control).GetEvent(name).AddEventHandler(from, handler);
+            }
+        }
+
+        #endregion
+
+        #region 事件处理
+
+        internal void ContentLabel_SizeChanged(object sender, EventArgs e)
+        {
+            if (!TextBoxSizeChangEnable) return;
+            TextBox.Size = new Size(Math.Max(ContentLabel.Width, TextBoxMinWidth), ContentLabel.Height);
+            if (ParentPage.RootNode != null) ParentPage.ReflushLayout();
+        }
+
+        private void ExpendButton_Click(object sender, EventArgs e)
+        {
+            IsFold = !IsFold;
+            SetChildNodesVisible(!IsFold);
+            NodeModel.RunActionInBackgroundThread(() => NodeModel.SaveToDataBase());
+            ParentPage.ReflushLayout();
+        }
+
+        private void ExpendButton_Paint(object sender, PaintEventArgs e)
+        {
+            // 折叠时显示 +，展开时显示 -
+            Graphics g = e.Graphics;
+            g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+            int s = ExpendButton.Width - 1, m = s / 2;
+            using (Pen pen = new Pen(Color.Gray))
+            {
+                g.FillEllipse(Brushes.White, 0, 0, s, s);
+                g.DrawEllipse(pen, 0, 0, s, s);
+                g.DrawLine(pen, 3, m, s - 3, m);
+                if (IsFold) g.DrawLine(pen, m, 3, m, s - 3);
+            }
+        }
+
+        #endregion
+
+        #region 成员方法
+
+        internal void SetContentLablePos(HorizontalAlignment alignment)
+        {
+            int x = TextBox.Left + (TextBox.Width - ContentLabel.Width) / 2;
+            if (alignment == HorizontalAlignment.Left) x = TextBox.Left;
+            else if (alignment == HorizontalAlignment.Right) x = TextBox.Right - ContentLabel.Width;
+            ContentLabel.Location = new Point(x, TextBox.Top);
+        }
+
+        internal void CreateNewChildNode(MMNodeType nodeType)
+        {
+            // 根节点的子节点为主题节点
+            if (nodeType == MMNodeType.Normal && Level == 0) nodeType = MMNodeType.Main;
+            MMNodeModel model = new MMNodeModel { nodeType = nodeType };
+            model.InitTitleAndFont(ParentPage.LayoutHelper);
+            AddSubNode(model, null);
+            if (nodeType == MMNodeType.Label) MMTrackManager.RecordLabelNode();
+            else MMTrackManager.RecordNormalNode();
+        }
+
+        internal string GetContent()
+        {
+            return TextBox.Text;
+        }
+
+        internal void SetNodeDefContent()
+        {
+            MMNodeModel model = new MMNodeModel { nodeType = NodeModel.nodeType };
+            model.InitTitleAndFont(ParentPage.LayoutHelper);
+            NodeModel.nodeString = model.nodeString;
+            TextBox.Text = model.nodeString;
+            ContentLabel.Text = model.nodeString;
+        }
+
+        internal void SetChildNodesVisible(bool visible)
+        {
+            foreach (MMBaseNode sub in Childs)
+            {
+                sub.Visible = visible;
+                MMNormalNode normal = sub as MMNormalNode;
+                if (normal != null) normal.SetChildNodesVisible(visible && !normal.IsFold);
+            }
+        }
+
+        internal void ShowAddNodeHelper()
+        {
+            ParentPage.ShowAddNodeHelper(this);
+        }
+
+        //拖动时显示的节点图像：背景加文字
+        internal override Bitmap GetImage()
+        {
+            Bitmap img = BackCtrl.GetImage();
+            ContentLabel.DrawToBitmap(img, new Rectangle(ContentLabel.Left - BackCtrl.Left, ContentLabel.Top - BackCtrl.Top, ContentLabel.Width, ContentLabel.Height));
+            return img;
+        }
+
+        internal override Dictionary<string, string> RecordOrgCtrlInfo()
+        {
+            base.RecordOrgCtrlInfo();
+            AddCtrlInfo(TextBox.Name, Util.GetCtrlInfoStr(TextBox));
+            AddCtrlInfo(ContentLabel.Name, Util.GetCtrlInfoStr(ContentLabel));
+            AddCtrlInfo("MaxWidth", ContentLabel.MaximumSize.Width + ",0,0,0,0");
+            return CtrlOrgInfo;
+        }
+
+        internal override void Zoom(double ratio)
+        {
+            TextBoxSizeChangEnable = false;
+            string maxWidth;
+            if (CtrlOrgInfo.TryGetValue("MaxWidth", out maxWidth))
+            {
+                ContentLabel.MaximumSize = new Size((int)(double.Parse(maxWidth.Split(',')[0], CultureInfo.InvariantCulture) * ratio), 0);
+            }
+            base.Zoom(ratio);
+            TextBoxSizeChangEnable = true;
+        }
+
+        /// <summary>
+        /// 删除节点时注销鼠标按下通知
+        /// </summary>
+        internal void DestoryNotice()
+        {
+            _mouseDownNotice.Destory();
+        }
+
+        #endregion
+    }
+}
