@@ -198,7 +198,7 @@ namespace PririRo.Inner
                         List<MMBaseNodeModel> leftNodeModels = new List<MMBaseNodeModel>();
                         foreach (string leftNodeID in nodeModel.leftNodeIDs)
                         {
-                            string newID = copyPrefix + leftNodeID;
+                            string newID = subNodeIdentifiers[nodeModel.subNodeIdentifiers.IndexOf(leftNodeID)];
                             leftNodeIDs.Add(newID);
                             foreach (MMNodeModel leftNode in subNodeModels)
                             {
@@ -218,7 +218,7 @@ namespace PririRo.Inner
                         List<MMBaseNodeModel> rightNodeModels = new List<MMBaseNodeModel>();
                         foreach (string rightNodeID in nodeModel.rightNodeIDs)
                         {
-                            string newID = copyPrefix + rightNodeID;
+                            string newID = subNodeIdentifiers[nodeModel.subNodeIdentifiers.IndexOf(rightNodeID)];
                             rightNodeIDs.Add(newID);
                             foreach (MMNodeModel rightNode in subNodeModels)
                             {
