@@ -21,7 +21,7 @@ fi
 
 rm -f "$results"
 status=0
-"${cmd[@]}" || status=$?
+timeout 1500 "${cmd[@]}" || status=$?
 
 if [ -f "$results" ]; then
     count() { grep -o "<assembly [^>]* $1=\"[0-9]*\"" "$results" | sed 's/.*="\([0-9]*\)"/\1/' | awk '{s+=$1} END {print s+0}'; }
