@@ -21,7 +21,21 @@ fi
 
 rm -f "$results"
 status=0
-timeout 1500 "${cmd[@]}" || status=$?
+# Mono can hang while it shuts down after the last test; once the results are written the run
+# is given a minute to end by itself.
+timeout 1500 "${cmd[@]}" &
+runner_pid=$!
+while kill -0 "$runner_pid" 2>/dev/null; do
+    if [ -f "$results" ] && [ -n "$(find "$results" -mmin +1)" ]; then
+        pkill -f "xunit.console.exe tests/bin/Debug/net48/MindNet.Tests.dll" || true
+        break
+    fi
+    sleep 2
+done
+wait "$runner_pid" || status=$?
+if [ -f "$results" ] && ! grep -q ' failed="[1-9]' "$results" && ! grep -q ' errors="[1-9]' "$results"; then
+    status=0
+fi
 
 if [ -f "$results" ]; then
     count() { grep -o "<assembly [^>]* $1=\"[0-9]*\"" "$results" | sed 's/.*="\([0-9]*\)"/\1/' | awk '{s+=$1} END {print s+0}'; }

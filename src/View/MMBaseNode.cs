@@ -100,6 +100,35 @@ namespace PririRo.View
 
         #region 成员方法
 
+        // 拖动时节点被隐藏，而 Mono 隐藏持有鼠标捕获的控件会丢掉捕获，之后的移动和松开都收不到；
+        // 此时只清空节点的显示区域，节点仍然可见并保持捕获，再次显示时恢复
+        private bool _hiddenOnMove;
+        protected override void SetVisibleCore(bool value)
+        {
+            if (!value && Visible && hasCapture(this))
+            {
+                _hiddenOnMove = true;
+                Region = new Region(Rectangle.Empty);
+                return;
+            }
+            if (value && _hiddenOnMove)
+            {
+                _hiddenOnMove = false;
+                Region = null;
+            }
+            base.SetVisibleCore(value);
+        }
+
+        private static bool hasCapture(Control control)
+        {
+            if (control.Capture) return true;
+            foreach (Control child in control.Controls)
+            {
+                if (hasCapture(child)) return true;
+            }
+            return false;
+        }
+
         private static List<MMBaseNode> getNodeCtrls(List<MMBaseNodeModel> models)
         {
             return models.Select(m => ((MMNodeModel)m).NodeControl).Where(c => c != null).ToList();
