@@ -267,6 +267,10 @@ namespace PririRo.Tests
                 Raise(node.BackCtrl, "MouseUp", Left);
                 Assert.Equal(150, node.NodeModel.customContentWidth[page.GetLayoutName()]);
                 Assert.Equal(150, Stored(node).customContentWidth[page.GetLayoutName()]);
+                // Narrower than its text, the label wraps and grows taller.
+                int oneLine = node.ContentLabel.Height;
+                node.ContentLabel.MaximumSize = new Size(20, 0);
+                Assert.True(node.ContentLabel.Height > oneLine);
 
                 MMBaseNodeModel.WaitBackgroundActions();
                 var db = new MMSqliteDataManager(Path.Combine(Application.UserAppDataPath, "mindnet.db"));

@@ -99,7 +99,7 @@ namespace PririRo.View
 
             TextBox = new TextBox { Name = CtrlName_TextBox, Multiline = true, BorderStyle = BorderStyle.None, Font = font, TextAlign = align, Visible = false };
             TextBox.TextChanged += (s, e) => ContentLabel.Text = TextBox.Text;
-            ContentLabel = new Label { Name = CtrlName_ContentLabel, AutoSize = true, Font = font, Text = NodeModel.nodeString };
+            ContentLabel = new WrapLabel { Name = CtrlName_ContentLabel, AutoSize = true, Font = font, Text = NodeModel.nodeString };
             int width;
             if (NodeModel.customContentWidth == null || !NodeModel.customContentWidth.TryGetValue(ParentPage.GetLayoutName(), out width))
             {
@@ -148,6 +148,21 @@ namespace PririRo.View
                     from.ContextMenu = to.ContextMenu;
                 };
                 typeof(Control).GetEvent(name).AddEventHandler(from, handler);
+            }
+        }
+
+        /// <summary>
+        /// 文字超过 MaximumSize 的宽度时换行并增高（Mono 的自动大小只截断宽度，不换行）
+        /// </summary>
+        private class WrapLabel : Label
+        {
+            public override Size GetPreferredSize(Size proposedSize)
+            {
+                if (MaximumSize.Width > 0 && (proposedSize.Width <= 0 || proposedSize.Width > MaximumSize.Width))
+                {
+                    proposedSize.Width = MaximumSize.Width;
+                }
+                return base.GetPreferredSize(proposedSize);
             }
         }
 
