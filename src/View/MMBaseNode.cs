@@ -229,7 +229,7 @@ namespace PririRo.View
             setParentNode(newParentNode);
             newParentNode.IsFold = false;
             ParentPage.SetNodeVisible(newParentNode);
-            ParentPage.ApplySkin();
+            ParentPage.ReflushNodeSkins();
         }
 
         private void setParentNode(MMBaseNode parentNode)

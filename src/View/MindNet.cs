@@ -302,16 +302,27 @@ namespace PririRo.View
                 ClosePage(map.identifier);
                 return;
             }
+            foreach (TreeNode item in subtree(node))
+            {
+                ClosePage((string)item.Tag);
+                _fileTreeMgr.RemoveNode((string)item.Tag);
+            }
+            node.Remove();
+        }
+
+        /// <summary>
+        /// 树节点及其下的所有树节点
+        /// </summary>
+        private static IEnumerable<TreeNode> subtree(TreeNode node)
+        {
             var stack = new Stack<TreeNode>();
             stack.Push(node);
             while (stack.Count > 0)
             {
                 TreeNode item = stack.Pop();
+                yield return item;
                 foreach (TreeNode child in item.Nodes) stack.Push(child);
-                ClosePage((string)item.Tag);
-                _fileTreeMgr.RemoveNode((string)item.Tag);
             }
-            node.Remove();
         }
 
         /// <summary>
@@ -324,13 +335,9 @@ namespace PririRo.View
             map.SaveToDataBase();
             _fileTreeMgr.DragChildMapsToParent(folder, new List<MMMapModel> { map });
             // 克隆出的子树节点重新登记
-            var stack = new Stack<TreeNode>();
-            stack.Push(_fileTreeMgr.GetTreeNode(map.identifier));
-            while (stack.Count > 0)
+            foreach (TreeNode item in subtree(_fileTreeMgr.GetTreeNode(map.identifier)))
             {
-                TreeNode item = stack.Pop();
                 _fileTreeMgr.AddNodeToTable((string)item.Tag, item);
-                foreach (TreeNode child in item.Nodes) stack.Push(child);
             }
         }
 

@@ -33,10 +33,9 @@ namespace PririRo.View
             AddNodeHelper = new AddNodeHelper(PictureBox);
             _mouseDownNotifier = new Notifier(this);
 
-            LayoutHelper = createLayoutHelper();
-            _skin = MMSkinManager.GetSkinModel(mapModel);
+            loadSkin();
             RootNode = CreateNodeCtrl(mapModel.rootNodeModel, null);
-            ApplySkin();
+            ReflushLayout();
             ReflushPageCtrlOrgInfo();
         }
 
@@ -78,16 +77,6 @@ namespace PririRo.View
         #endregion
 
         #region 节点
-
-        private LayoutHelper createLayoutHelper()
-        {
-            switch (MapModel.layoutType)
-            {
-                case PageLayoutType.HoriLayout: return new HorizentalLayoutHelper();
-                case PageLayoutType.Classical: return new ClassicalLayoutHelper();
-                default: return new VerticalLayoutHelper();
-            }
-        }
 
         /// <summary>
         /// 按节点模型创建节点控件及其子节点控件
@@ -194,12 +183,28 @@ namespace PririRo.View
 
         #region 布局与皮肤
 
+        /// <summary>
+        /// 导图的布局或皮肤改变后，换用对应的 LayoutHelper 和皮肤并重新布局
+        /// </summary>
         internal void ApplySkin()
         {
-            LayoutHelper = createLayoutHelper();
+            loadSkin();
+            ReflushNodeSkins();
+        }
+
+        private void loadSkin()
+        {
+            LayoutHelper = MMMapModel.GetLayoutHelper(MapModel.layoutType);
             _skin = MMSkinManager.GetSkinModel(MapModel);
             BackColor = _skin.pageBackColor;
             PictureBox.BackColor = _skin.pageBackColor;
+        }
+
+        /// <summary>
+        /// 按节点现在的类型重新着色并布局（节点换了父节点之后）
+        /// </summary>
+        internal void ReflushNodeSkins()
+        {
             foreach (MMNormalNode node in GetAllNodes().OfType<MMNormalNode>()) applyNodeSkin(node);
             ReflushLayout();
         }
