@@ -149,7 +149,8 @@ namespace CCWin.SkinControl
 
     public class SkinButton : Button
     {
-        public Color BaseColor { get; set; }
+        // The button's face shows its base colour.
+        public Color BaseColor { get { return BackColor; } set { BackColor = value; } }
         public Color BorderColor { get; set; }
         public ControlState ControlState { get; set; }
         public Image DownBack { get; set; }

@@ -130,6 +130,23 @@ namespace PririRo.Tests
             e = Assert.Throws<Exception>(() => MindNetFileHelper.ImportFile(text));
             Assert.Contains(".mindnet", e.Message);
             Assert.Contains(text, e.Message);
+
+            // 有工作空间和节点、文件列表为空的包
+            MMWorkSpaceModel space = MMWorkSpaceModel.CreateNew("空间" + Guid.NewGuid().ToString("N"));
+            MMMapModel map = MMMapModel.CreateNewMap(space, null, MMMapType.Item, "导图", PageLayoutType.Classical, MMLineType.Normal);
+            DownloadModel data = new DownloadModel
+            {
+                tworkspaces = new List<MMCodingSpaceModel> { new MMWorkSpaceExportModel(space) },
+                tfiles = new List<MMCodingMapModel>(),
+                tnodes = new List<MMCodingNodeModel> { new MMCodingNodeModel(map.rootNodeModel) }
+            };
+            string dir = TempFile("");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "mindnet.json"), JsonConvert.SerializeObject(data));
+            string noMaps = TempFile(".mindnet");
+            new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(noMaps, dir, false, null);
+            e = Assert.Throws<Exception>(() => MindNetFileHelper.ImportFile(noMaps));
+            Assert.Contains(noMaps, e.Message);
         }
 
         [Fact]

@@ -159,17 +159,18 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void EmptiedTextGetsDefaultBack()
+        public void EmptiedRootTextGetsDefaultBackAndNamesMap()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
-                var node = Add(page.RootNode);
+                var node = Root(page);
                 Raise(node.BackCtrl, "MouseDoubleClick", Left);
                 node.TextBox.Text = "";
                 Cursor.Position = new Point(0, 0);
                 Raise(page.PictureBox, "MouseDown", Left);
-                Assert.Equal("子主题", node.ContentLabel.Text);
-                Assert.Equal("子主题", Stored(node).nodeString);
+                Assert.Equal("中心节点", node.ContentLabel.Text);
+                Assert.Equal("中心节点", Stored(node).nodeString);
+                Assert.Equal("中心节点", page.MapModel.name);
             }
         }
 
@@ -193,6 +194,23 @@ namespace PririRo.Tests
                 Assert.Equal(root.NodeModel.identifier, Stored(b).parentIdentifier);
                 page.UndoMG.Redo();
                 Assert.Same(a, b.ParentNode);
+            }
+        }
+
+        [Fact]
+        public void DropAfterReorderIsUndoneToPlaceBeforeDrag()
+        {
+            using (var win = Open(PageLayoutType.Classical, out var page))
+            {
+                var n = ThreeChildren(page);
+                var root = page.RootNode;
+                // n[2] is on the left; the drag first moves it to the top of the right side.
+                n[2].MoveToParentNode(root, new MMNodeIndex(-1, 0, 0));
+                Drop(n[2], n[1]);
+                Assert.Same(n[1], n[2].ParentNode);
+                page.UndoMG.Undo();
+                Assert.Equal(n, root.Childs);
+                Assert.Equal(new[] { n[2] }, root.LeftChilds);
             }
         }
 
@@ -238,6 +256,10 @@ namespace PririRo.Tests
                 Assert.True(n[0].Left > page.RootNode.Right && n[1].Top > n[0].Bottom);
                 Assert.Equal(0, layout.GetNodeInsertIndexWithMousePosition(n[2], new Point(n[0].Left, n[0].Top - 1), n[2].Location).TotalIndex);
                 Assert.Equal(2, layout.GetNodeInsertIndexWithMousePosition(n[0], new Point(n[2].Left, n[2].Bottom + 1), n[0].Location).TotalIndex);
+                // A moved child of the root stays on its side.
+                n[2].MoveToParentNode(page.RootNode, layout.GetNodeInsertIndexWithMousePosition(n[2], new Point(n[0].Left, n[0].Top - 1), n[2].Location));
+                Assert.Equal(new[] { n[2], n[0], n[1] }, page.RootNode.Childs);
+                Assert.Equal(new[] { n[2] }, page.RootNode.LeftChilds);
             }
         }
 
@@ -277,6 +299,12 @@ namespace PririRo.Tests
                 var map = db.LoadWorkSpaceModel(win.SpaceModel.identifier).mapModels.Single(m => m.identifier == page.MapModel.identifier);
                 using (var again = new MindNetPage(null, map))
                     Assert.Equal(150, ((MMNormalNode)again.RootNode.Childs.Single()).ContentLabel.MaximumSize.Width);
+
+                // Another layout has its own width, in the same session.
+                win.ChangeCurrPageSkin(2, 0);
+                Assert.Equal(200, node.ContentLabel.MaximumSize.Width);
+                win.ChangeCurrPageSkin(0, 0);
+                Assert.Equal(150, node.ContentLabel.MaximumSize.Width);
             }
         }
 
@@ -301,6 +329,25 @@ namespace PririRo.Tests
                 Raise(img.ImageCtrl, "MouseDoubleClick", Left);
                 var preview = Application.OpenForms.OfType<ImagePreViewForm>().Single();
                 preview.Close();
+
+                // A file that is not a picture is told to the user and adds nothing.
+                string text = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                File.WriteAllText(text, "not a picture");
+                bool told = false;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        told = true;
+                        f.Close();
+                    }
+                };
+                timer.Start();
+                page.RootNode.InsertImage(text);
+                timer.Dispose();
+                Assert.True(told);
+                Assert.Single(page.RootNode.Childs);
             }
         }
 
@@ -311,7 +358,12 @@ namespace PririRo.Tests
             {
                 var a = Add(page.RootNode);
                 var a1 = Add(a);
+                Application.DoEvents();
+                bool painted = false;
+                a.ExpendButton.Paint += (s, e) => painted = true;
                 Raise(a.ExpendButton, "Click", EventArgs.Empty);
+                Application.DoEvents();
+                Assert.True(painted);
                 Assert.True(a.IsFold);
                 Assert.False(a1.Visible);
                 Assert.Equal(Size.Empty, a.layoutPosiUtil.SubNeedsSize);
@@ -500,6 +552,13 @@ namespace PririRo.Tests
                 Assert.Equal(back, node.BackCtrl.Size);
                 Assert.Equal(box, node.TextBox.Size);
                 Assert.Equal(font, node.TextBox.Font.Size);
+
+                // A node added while zoomed comes back to its normal size.
+                page.Zoom(0.8);
+                var added = Add(root);
+                page.Zoom(1);
+                Assert.Equal(box, added.TextBox.Size);
+                Assert.Equal(back, node.BackCtrl.Size);
             }
         }
 

@@ -177,6 +177,24 @@ namespace PririRo.Tests
         }
 
         [Fact]
+        public void J18_FileMenuJudgesTheRightClickedItem()
+        {
+            MindNet form = newWindow();
+            var tree = find<TreeView>(form, "treeView_File");
+            TreeNode rootNode = treeNode(tree, form.SpaceModel.rootFileIdentifier);
+            form.NewMap();
+            tree.SelectedNode = treeNode(tree, form.CurrentPage.MapModel.identifier);
+
+            Cursor.Position = tree.PointToScreen(new Point(rootNode.Bounds.Left + 2, rootNode.Bounds.Top + rootNode.Bounds.Height / 2));
+            var menu = (ContextMenuStrip)typeof(MindNet).GetField("contextMenu_File", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            typeof(MindNet).GetMethod("contextMenu_File_Opening", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { menu, new System.ComponentModel.CancelEventArgs() });
+            Assert.Same(rootNode, tree.SelectedNode);
+            Assert.False(menu.Items["menuItem_Delete"].Enabled);
+            Assert.True(menu.Items["menuItem_Rename"].Enabled);
+            form.Close();
+        }
+
+        [Fact]
         public void J19_TabsFollowOpeningRenamingAndClosing()
         {
             MindNet form = newWindow();

@@ -149,7 +149,8 @@ namespace PririRo.View
         internal void AddChildNode(MMBaseNode node)
         {
             MMBaseNode oldParent = node._removedFromNode ?? node.ParentNode;
-            MMNodeIndex oldIndex = node._removedIndex ?? node.GetNodeIndex();
+            // 拖动中先在原父节点下调整过顺序时，撤销回到拖动开始前的位置
+            MMNodeIndex oldIndex = node._hasChangeIndex ? node._moveSrcIndex : node._removedIndex ?? node.GetNodeIndex();
             node._removedFromNode = null;
             node._removedIndex = null;
             MMNodeModel nodeModel = node.NodeModel, newParentModel = NodeModel, oldParentModel = oldParent.NodeModel;
@@ -201,6 +202,12 @@ namespace PririRo.View
             {
                 _moveSrcParent = ParentNode;
                 _moveSrcIndex = GetNodeIndex();
+            }
+            // 横向布局只给出总序号，节点留在原来的一侧（与竖向布局相同）
+            if (nodeIndex.LeftIndex < 0 && nodeIndex.RightIndex < 0)
+            {
+                MMNodeIndex current = GetNodeIndex();
+                nodeIndex = new MMNodeIndex(current.LeftIndex, current.RightIndex, nodeIndex.TotalIndex);
             }
             NodeModel.MoveToParentModel(parentNode.NodeModel, nodeIndex, parentNode != ParentNode);
             setParentNode(parentNode);
@@ -343,7 +350,22 @@ namespace PririRo.View
         internal void InsertImage(string fileName)
         {
             MMNodeModel model = new MMNodeModel { nodeType = MMNodeType.Image };
-            model.contentImage = new Bitmap(fileName);
+            // 由图片节点读入文件：不是图片时它提示用户并抛出异常，不添加节点
+            MMImageNode loader = new MMImageNode(model, ParentPage, this);
+            try
+            {
+                loader.LoadImage(fileName);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            finally
+            {
+                model.NodeControl = null;
+                ParentPage.PictureBox.Controls.Remove(loader);
+                loader.Dispose();
+            }
             model.contentImage.Save(Util.CreateImageResPath(model.identifier));
             AddSubNode(model, null);
         }

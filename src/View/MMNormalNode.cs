@@ -100,12 +100,7 @@ namespace PririRo.View
             TextBox = new TextBox { Name = CtrlName_TextBox, Multiline = true, BorderStyle = BorderStyle.None, Font = font, TextAlign = align, Visible = false };
             TextBox.TextChanged += (s, e) => ContentLabel.Text = TextBox.Text;
             ContentLabel = new WrapLabel { Name = CtrlName_ContentLabel, AutoSize = true, Font = font, Text = NodeModel.nodeString };
-            int width;
-            if (NodeModel.customContentWidth == null || !NodeModel.customContentWidth.TryGetValue(ParentPage.GetLayoutName(), out width))
-            {
-                width = defContentMaxWidth;
-            }
-            ContentLabel.MaximumSize = new Size(width, 0);
+            ApplyContentWidth();
             ContentLabel.SizeChanged += ContentLabel_SizeChanged;
             forwardMouseEvents(ContentLabel, BackCtrl);
 
@@ -115,6 +110,7 @@ namespace PririRo.View
             ExpendButton = new PictureBox { Size = new Size(btnSize, btnSize), Cursor = Cursors.Hand };
             ExpendButton.Paint += ExpendButton_Paint;
             ExpendButton.Click += ExpendButton_Click;
+            MouseClick += MMNormalNode_MouseClick;
 
             int backBtnSize = ParentPage.LayoutHelper.BackBtnSize;
             ChildMapReturnBtn = new PictureBox { Size = new Size(backBtnSize * 2, backBtnSize), BackColor = Color.SteelBlue, Cursor = Cursors.Hand, Visible = false };
@@ -177,10 +173,22 @@ namespace PririRo.View
             if (ParentPage.RootNode != null) ParentPage.ReflushLayout();
         }
 
+        /// <summary>
+        /// 添加节点按钮在节点之后，上部被节点下方的按钮行盖住；点在那里时照按钮添加节点
+        /// </summary>
+        private void MMNormalNode_MouseClick(object sender, MouseEventArgs e)
+        {
+            AddNodeHelper helper = ParentPage.AddNodeHelper;
+            Point p = helper.PointToClient(PointToScreen(e.Location));
+            if (!helper.Visible || helper.TatgetNode != this || helper.GetChildAtPoint(p) == null) return;
+            CreateNewChildNode(p.X < helper.Width / 2 ? MMNodeType.Label : MMNodeType.Normal);
+        }
+
         private void ExpendButton_Click(object sender, EventArgs e)
         {
             IsFold = !IsFold;
             SetChildNodesVisible(!IsFold);
+            ExpendButton.Invalidate();
             NodeModel.RunActionInBackgroundThread(() => NodeModel.SaveToDataBase());
             ParentPage.ReflushLayout();
         }
@@ -203,6 +211,20 @@ namespace PririRo.View
         #endregion
 
         #region 成员方法
+
+        /// <summary>
+        /// 文字宽度按布局分别保存，取当前布局的宽度（按当前缩放比例）
+        /// </summary>
+        internal void ApplyContentWidth()
+        {
+            int width;
+            if (NodeModel.customContentWidth == null || !NodeModel.customContentWidth.TryGetValue(ParentPage.GetLayoutName(), out width))
+            {
+                width = defContentMaxWidth;
+            }
+            ContentLabel.MaximumSize = new Size((int)(width * ParentPage.RotateRatio), 0);
+            CtrlOrgInfo["MaxWidth"] = width + ",0,0,0,0";
+        }
 
         internal void SetContentLablePos(HorizontalAlignment alignment)
         {
@@ -235,6 +257,8 @@ namespace PririRo.View
             NodeModel.nodeString = model.nodeString;
             TextBox.Text = model.nodeString;
             ContentLabel.Text = model.nodeString;
+            // 根节点的文字即导图名
+            if (Level == 0) ParentPage.UpdateMapModelName(model.nodeString);
         }
 
         internal void SetChildNodesVisible(bool visible)

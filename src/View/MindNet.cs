@@ -413,6 +413,9 @@ namespace PririRo.View
 
         private void contextMenu_File_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            // 右键的项在菜单打开之后才被选中，菜单按鼠标下的项判断
+            TreeNode hit = treeView_File.GetNodeAt(treeView_File.PointToClient(Control.MousePosition));
+            if (hit != null) treeView_File.SelectedNode = hit;
             TreeNode node = _fileTreeMgr.GetCurrSelectNode();
             bool isRoot = node != null && SpaceModel.rootFileModle == _fileTreeMgr.GetMapModel(node);
             menuItem_Rename.Enabled = node != null;

@@ -127,11 +127,21 @@ namespace PririRo.View
         {
             parentModel.AddSubModel(model, nodeIndex);
             MMBaseNode parentNode = parentModel.NodeControl;
-            CreateNodeCtrl(model, parentNode);
+            // 新节点按原始大小创建并记录，再缩放到当前比例；其他节点的记录不变
+            double ratio = RotateRatio;
+            RotateRatio = 1;
+            List<MMBaseNode> added = new List<MMBaseNode>();
+            addNodes(CreateNodeCtrl(model, parentNode), added);
             parentNode.IsFold = false;
             SetNodeVisible(parentNode);
             ReflushLayout();
-            ReflushPageCtrlOrgInfo();
+            foreach (MMBaseNode node in added) node.RecordOrgCtrlInfo();
+            RotateRatio = ratio;
+            if (ratio != 1)
+            {
+                foreach (MMBaseNode node in added) node.Zoom(ratio);
+                ReflushLayout();
+            }
         }
 
         /// <summary>
@@ -189,6 +199,7 @@ namespace PririRo.View
         internal void ApplySkin()
         {
             loadSkin();
+            foreach (MMNormalNode node in GetAllNodes().OfType<MMNormalNode>()) node.ApplyContentWidth();
             ReflushNodeSkins();
         }
 
@@ -342,7 +353,7 @@ namespace PririRo.View
         }
 
         /// <summary>
-        /// 鼠标经过节点时显示添加节点按钮：放在节点内、主体之后，按钮露在主体下方
+        /// 鼠标经过节点时显示添加节点按钮：放在画布上、节点之后，按钮露在节点下方
         /// </summary>
         internal void ShowAddNodeHelper(MMNormalNode node)
         {
@@ -350,9 +361,7 @@ namespace PririRo.View
             if (AddNodeHelper.TatgetNode != node || !AddNodeHelper.Visible)
             {
                 HideAddNodeHelper();
-                AddNodeHelper.Parent = node;
                 AddNodeHelper.TatgetNode = node;
-                AddNodeHelper.Location = Point.Empty;
                 AddNodeHelper.SendToBack();
                 node.BackCtrl.ShowMouseHoverBorder(true);
                 AddNodeHelper.Show();
@@ -364,7 +373,6 @@ namespace PririRo.View
             MMNormalNode node = AddNodeHelper.TatgetNode;
             if (node != null && !node.IsDisposed) node.BackCtrl.ShowMouseHoverBorder(false);
             AddNodeHelper.Hide();
-            AddNodeHelper.Parent = PictureBox;
         }
 
         /// <summary>

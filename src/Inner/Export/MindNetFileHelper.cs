@@ -73,7 +73,9 @@ namespace PririRo.Inner.Export
             {
                 throw new Exception(invalid, e);
             }
-            if (data == null || data.tworkspaces == null || data.tworkspaces.Count == 0 || data.tnodes == null)
+            // 工作空间、文件、节点缺一项时 DownloadModel.SaveData 什么也不保存
+            if (data == null || data.tworkspaces == null || data.tworkspaces.Count == 0 || data.tfiles == null || data.tfiles.Count == 0
+                || data.tnodes == null || data.tnodes.Count == 0)
             {
                 throw new Exception(invalid);
             }
