@@ -254,6 +254,8 @@ namespace PririRo.View
             LayoutHelper.LayoutNodeAndSubnodes(RootNode, new Point(0, 0), false);
             Rectangle rect = LayoutHelper.GetFitMapRectangle(RootNode);
             PictureBox.Size = new Size(Math.Max(width, rect.Right), Math.Max(height, rect.Bottom));
+            // 添加节点按钮跟随节点的新位置
+            if (AddNodeHelper.Visible) AddNodeHelper.InitInnerLayout();
             PictureBox.Invalidate();
         }
 
