@@ -121,6 +121,24 @@ namespace PririRo.Tests
         }
 
         [Fact]
+        public void AddButtonsHangUnderNodeAndTheirCoveredPartAdds()
+        {
+            using (var win = Open(PageLayoutType.VertiLayout, out var page))
+            {
+                var root = Root(page);
+                root.ShowAddNodeHelper();
+                var helper = page.AddNodeHelper;
+                Assert.Same(page.PictureBox, helper.Parent);
+                Assert.True(helper.Bottom > root.Bottom);
+                // The upper part of "+" lies under the node's own button row.
+                var p = root.PointToClient(helper.PointToScreen(new Point(helper.Width - 8, helper.Height - 14)));
+                Assert.True(p.Y < root.Height);
+                Raise(root, "MouseClick", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+                Assert.Equal(MMNodeType.Main, root.Childs.Single().Type);
+            }
+        }
+
+        [Fact]
         public void J7_NoteButtonAddsSmallerLabelNode()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
