@@ -24,7 +24,7 @@ namespace PririRo
         {
             public IntPtr dwData;       //存储在 lpData 中的自定义数据，可用来传递 32 位的数据，但不能传指针
             public int cbData;  //lpData 指向的数据长度，基本只传字符串，所以长度都按字符串长度算
-            [MarshalAs(UnmanagedType.LPStr)]
+            [MarshalAs(UnmanagedType.LPWStr)]
             public string lpData;       //指向传递数据的指针
         }
 
@@ -76,16 +76,17 @@ namespace PririRo
                     Process[] ps = Process.GetProcesses();
                     for (int i = 0; i < ps.Length; i++)
                     {
-                        // Matches on process name, so only the first process named MindNet
-                        // receives the path.
-                        if (ps[i].ProcessName == "MindNet")
+                        // Matches on process name, so only the first process named MindNet,
+                        // other than this one, receives the path.
+                        if (ps[i].ProcessName == "MindNet" && ps[i].Id != Process.GetCurrentProcess().Id)
                         {
                             try
                             {
                                 COPYDATASTRUCT cds;
                                 cds.dwData = (IntPtr)100;
                                 cds.lpData = arg;
-                                cds.cbData = arg.Length * 2;
+                                // UTF-16, two bytes per character, with the terminating null.
+                                cds.cbData = (arg.Length + 1) * 2;
                                 IntPtr ptr = ps[i].MainWindowHandle;
                                 // 0x4A is WM_COPYDATA. SendMessage blocks until the running
                                 // instance has handled it, and the marshalled string lives only
@@ -229,10 +230,14 @@ namespace PririRo
 
                 }
             }
+            // The mutex must live as long as the program, or a later launch could take it.
+            GC.KeepAlive(mutex);
         }
 
         static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
         {
+            CountlySDK.Countly.RecordException(e.Exception.Message, e.Exception.StackTrace);
+            MessageBox.Show(e.Exception.Message);
         }
 
         static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)

@@ -147,6 +147,16 @@ namespace PririRo.Tests
             var stored = reload(form.SpaceModel).mapModels.Single(m => m.identifier == map.identifier);
             Assert.Equal(folder.identifier, ((MMMapModel)stored.parentFileModle).identifier);
 
+            // A folder dragged with its map keeps the map's tree node, which then follows a rename.
+            tree.SelectedNode = tree.Nodes[0];
+            form.NewFolder();
+            TreeNode outer = tree.SelectedNode;
+            outer.EndEdit(true);
+            raise(tree, "OnDragDrop", drag(tree, folderNode, outer));
+            Assert.Same(outer, treeNode(tree, map.identifier).Parent.Parent);
+            form.RenameMap(map, "Moved");
+            Assert.Equal("Moved", treeNode(tree, map.identifier).Text);
+
             form.DeleteMap(folder);
             Assert.Null(treeNode(tree, map.identifier));
             Assert.Null(form.PageResMgr.GetMntPage(map.identifier));

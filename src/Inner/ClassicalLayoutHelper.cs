@@ -296,10 +296,10 @@ namespace PririRo.Inner
                     physicalNode.BackCtrl.Location = new Point(0, childMapReturnBtnYOffset);
                 }
 
-                // The text is centred horizontally within the box; its Y is only the top padding,
-                // leaving out the return-button offset.
+                // The text is centred horizontally within the box and sits the top padding below
+                // the box's top, under the return button.
                 int labelX = physicalNode.BackCtrl.Location.X + (physicalNode.BackCtrl.Width - physicalNode.TextBox.Width) / 2;
-                int labelY = physicalNode.BackCtrl.Padding.Top;
+                int labelY = physicalNode.BackCtrl.Location.Y + physicalNode.BackCtrl.Padding.Top;
                 physicalNode.TextBox.Location = new Point(labelX, labelY);
                 physicalNode.SetContentLablePos(physicalNode.TextBox.TextAlign);
 
@@ -717,7 +717,8 @@ namespace PririRo.Inner
 
                     path1.AddBezier(p1, p2, p3, p4);
 
-                    g.DrawPath(node.GetPen(lineColor), path1);
+                    using (Pen pen = node.GetPen(lineColor)) g.DrawPath(pen, path1);
+                    path1.Dispose();
                 }
                 if (!node.IsFold)
                 {
@@ -729,7 +730,7 @@ namespace PririRo.Inner
             }
             catch (Exception ex)
             {
-                throw new Exception();
+                throw new Exception(ex.Message, ex);
             }
         }
 

@@ -127,8 +127,10 @@ namespace PririRo.Inner
             try
             {
                 myResponseStream = response.GetResponseStream();
-                Image image = Image.FromStream(myResponseStream);
-                image.Save(path);
+                using (Image image = Image.FromStream(myResponseStream))
+                {
+                    image.Save(path);
+                }
                 
             }
             finally

@@ -247,9 +247,9 @@ namespace PririRo.Inner
         private void dragNodeToTarget(TreeNode dragNode, TreeNode targetNode)
         {
             if (dragNode == null || targetNode == null) return;
-            // The clone is taken before Remove, so it keeps the text, tag, images and the whole
-            // subtree.
-            TreeNode treeNode = (TreeNode)dragNode.Clone();
+            // The node itself is moved with its whole subtree, so the table entries of the nodes
+            // below it stay valid.
+            TreeNode treeNode = dragNode;
             //得到树结点对应的导图对象
             MMMapModel map = GetMapModel(dragNode);
             if (map == null) return;

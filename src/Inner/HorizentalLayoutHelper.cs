@@ -220,9 +220,8 @@ namespace PririRo.Inner
                 int BackCtrlX, BackCtrlY;
                 //相对于根节点
                 BackCtrlX = (normalNode.BackCtrl.Width - normalNode.TextBox.Width) / 2;
-                // The text box sits inside the body, so it only needs the top padding and no body
-                // offset.
-                BackCtrlY = normalNode.BackCtrl.Padding.Top;
+                // The text box sits in the node, so the body's top offset is added to the padding.
+                BackCtrlY = normalNode.BackCtrl.Padding.Top + normalNode.BackCtrl.Top;
                 normalNode.TextBox.Location = new Point(BackCtrlX, BackCtrlY);
                 normalNode.SetContentLablePos(normalNode.TextBox.TextAlign);
 
@@ -432,7 +431,7 @@ namespace PririRo.Inner
                     GraphicsPath path = new GraphicsPath();
                     int startX = 0, startY = 0, endX = 0, endY = 0;
                     startX = node.Left;
-                    startY = node.Top + node.BackCtrl.Height / 2;
+                    startY = node.Top + node.BackCtrl.Top + node.BackCtrl.Height / 2;
                     endX = node.ParentNode.Right;
                     endY = node.ParentNode.Top + node.ParentNode.BackCtrl.Top + node.ParentNode.BackCtrl.Height / 2;
 
@@ -452,7 +451,8 @@ namespace PririRo.Inner
                     Point pc2 = new Point(pc2X, pc2Y);
 
                     path.AddBezier(sp, pc1, pc2, ep);
-                    g.DrawPath(node.GetPen(lineColor), path);
+                    using (Pen pen = node.GetPen(lineColor)) g.DrawPath(pen, path);
+                    path.Dispose();
                 }
                 if (!node.IsFold)
                 {
@@ -463,11 +463,10 @@ namespace PririRo.Inner
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any drawing failure is thrown again as a bare Exception, so the first message is
-                // lost.
-                throw new System.Exception();
+                // Any drawing failure is thrown again as an Exception that carries the first one.
+                throw new System.Exception(ex.Message, ex);
             }
         }
 

@@ -66,12 +66,11 @@ namespace PririRo.Inner
             // ArgumentException.
             if (byteArrayIn == null) { return null; }
 
-            using (MemoryStream ms = new MemoryStream(byteArrayIn))
-            {
-                System.Drawing.Image img = System.Drawing.Image.FromStream(ms);
-                ms.Flush();
-                return img;
-            }
+            // GDI+ reads from the stream for as long as the image lives, so it stays open.
+            MemoryStream ms = new MemoryStream(byteArrayIn);
+            System.Drawing.Image img = System.Drawing.Image.FromStream(ms);
+            ms.Flush();
+            return img;
         }
 
         /// <summary>
@@ -111,8 +110,10 @@ namespace PririRo.Inner
             try
             {
                 stream = new MemoryStream(Bytes);
-                System.Drawing.Bitmap image = new System.Drawing.Bitmap((System.IO.Stream)stream);
-                return (System.Drawing.Bitmap)image.Clone();
+                using (System.Drawing.Bitmap image = new System.Drawing.Bitmap((System.IO.Stream)stream))
+                {
+                    return (System.Drawing.Bitmap)image.Clone();
+                }
             }
             catch (ArgumentNullException ex)
             {
@@ -124,8 +125,8 @@ namespace PririRo.Inner
             }
             finally
             {
-                stream.Dispose();
-                stream.Close();
+                stream?.Dispose();
+                stream?.Close();
             }
         }
 
@@ -139,8 +140,9 @@ namespace PririRo.Inner
             try
             {
                 stream = new MemoryStream();
-                // Saving in RawFormat keeps the bitmap's own encoding rather than converting it.
-                Bitmap.Save(stream, Bitmap.RawFormat);
+                // Saving in RawFormat keeps the bitmap's own encoding rather than converting it. A
+                // bitmap made in memory has no encoder for its format, so it is saved as PNG.
+                Bitmap.Save(stream, Bitmap.RawFormat.Equals(ImageFormat.MemoryBmp) ? ImageFormat.Png : Bitmap.RawFormat);
                 Byte[] byteArray = new Byte[stream.Length];
 
                 byteArray = stream.ToArray();

@@ -27,8 +27,8 @@ namespace PririRo.Inner
         internal MMNodeModel(NodeTable nodeTable)
             : base()
         {
-            // Any failure while reading the fields is swallowed. The node is still created, with
-            // every field after the failing one left at its default value.
+            // A failure while reading the fields is recorded and passed on, so no half-read node
+            // is used or saved back.
             try {
                 identifier = nodeTable.identifier;
                 sourceIdentifier = nodeTable.sourceIdentifier;
@@ -122,7 +122,9 @@ namespace PririRo.Inner
                 {
                     customContentWidth = widthDict.ToDictionary(k => k.Key, k => Convert.ToInt32(k.Value));
                 }
-            } catch (Exception) {
+            } catch (Exception ex) {
+                CountlySDK.Countly.RecordException(ex.Message, ex.StackTrace);
+                throw;
             }
         }
 
@@ -530,6 +532,11 @@ namespace PririRo.Inner
                     // RemoveSubModel already queues a background save. This call also saves the
                     // old parent synchronously.
                     oldParentModel.SaveToDataBase();
+                    // The node takes its new parent's map and parent, as in AddSubModel.
+                    parentIdentifier = parentModel.identifier;
+                    mapIdentifier = parentModel.mapIdentifier;
+                    parentNodeModel = parentModel;
+                    mapModel = parentModel.mapModel;
                 }
                 if (parentModel.subNodeModels == null)
                 {

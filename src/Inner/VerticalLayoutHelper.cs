@@ -435,7 +435,8 @@ namespace PririRo.Inner
                     {
                         path.AddLine(sp, ep);
                     }
-                    g.DrawPath(node.GetPen(lineColor), path);
+                    using (Pen pen = node.GetPen(lineColor)) g.DrawPath(pen, path);
+                    path.Dispose();
                 }
                 if (!node.IsFold)
                 {

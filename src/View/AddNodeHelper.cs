@@ -93,9 +93,11 @@ namespace PririRo.View
             int height = _targetNode.BackCtrl.Height + defPenWidth;
             Rectangle rect = new Rectangle(originL, originT, width, height);
             GraphicsPath path = Util.GetRoundRectanglePath(rect, 10);
+            _path?.Dispose();
             _path = path;
             Location = TatgetNode.Location;
-            Width = rect.Width;
+            // The panel is one pen width wider than the outline, so its right edge stays inside.
+            Width = rect.Width + defPenWidth;
             // One button row is added below the outline so the buttons hang under the node.
             // Example: a back control 40 high gives 42 plus the button height.
             Height = rect.Height + _addNormalNodeBtn.Height;
@@ -112,8 +114,10 @@ namespace PririRo.View
             {
                 Graphics graph = e.Graphics;
                 graph.SmoothingMode = SmoothingMode.AntiAlias;
-                Pen pen = new Pen(defPenColor, defPenWidth);
-                graph.DrawPath(pen, _path);
+                using (Pen pen = new Pen(defPenColor, defPenWidth))
+                {
+                    graph.DrawPath(pen, _path);
+                }
             }
         }
     }

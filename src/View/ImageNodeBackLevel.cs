@@ -121,6 +121,7 @@ namespace PririRo.View
                     pen.LineJoin = LineJoin.Round;
                     pen.StartCap = LineCap.Round;
                     e.Graphics.DrawPath(pen, MouseHoverBorderPath);
+                    pen.Dispose();
                 }
                 else if (IsMouseHover && MouseHoverBorderPath != null)
                 {
@@ -128,6 +129,7 @@ namespace PririRo.View
                     pen.LineJoin = LineJoin.Round;
                     pen.StartCap = LineCap.Round;
                     e.Graphics.DrawPath(pen, MouseHoverBorderPath);
+                    pen.Dispose();
                 }
             }
             catch (Exception)
@@ -310,10 +312,8 @@ namespace PririRo.View
                     {
                         Parent.Left = _nodeOrgPos.X + xMove;
                     }
-                    if (height > MinHeight)
-                    {
-                        Parent.Top = _nodeOrgPos.Y + yMove;
-                    }
+                    // The top moves so the bottom edge stays where it was.
+                    Parent.Top = _nodeOrgPos.Y + _nodeOrgSize.Height - Height;
                     // The control and its parent get the same size so the frame fills the node.
                     Parent.Width = Width;
                     Parent.Height = Height;
@@ -339,8 +339,7 @@ namespace PririRo.View
                     break;
                 #endregion
 
-                // Width drives the size. The top moves only while the raw height stays above
-                // MinHeight.
+                // Width drives the size. The top moves so the bottom edge stays where it was.
                 case MousePosOnCtrl.TOPRIGHT:
                     #region 右上角
 
@@ -348,10 +347,7 @@ namespace PririRo.View
                     height = _nodeOrgSize.Height - yMove;
                     Width = width > MinWidth ? width : MinWidth;
                     Height = (int)(Width * _xyRatio);
-                    if (height > MinHeight)
-                    {
-                        Parent.Top = _nodeOrgPos.Y + yMove;
-                    }
+                    Parent.Top = _nodeOrgPos.Y + _nodeOrgSize.Height - Height;
                     Parent.Width = Width;
                     Parent.Height = Height;
                     break;
@@ -406,6 +402,11 @@ namespace PririRo.View
                     Width = width > MinWidth ? width : MinWidth;
                     Height = (int)(Width * _xyRatio);
 
+                    // As on the left edge, the node grows to the left.
+                    if (width > MinWidth)
+                    {
+                        Parent.Left = _nodeOrgPos.X + xMove;
+                    }
                     Parent.Width = Width;
                     Parent.Height = Height;
 

@@ -144,9 +144,9 @@ namespace PririRo.View
         /// <param name="c">颜色</param>
         internal void SetBackgroundColor(Color c)
         {
-            // A colour with alpha 0 becomes opaque with the same RGB, because a TextBox does not
-            // accept a transparent BackColor. Partial alpha is passed through unchanged.
-            if (c.A == 0)
+            // A colour that is not fully opaque becomes opaque with the same RGB, because a TextBox
+            // does not accept a transparent BackColor.
+            if (c.A < 255)
             {
                 c = Color.FromArgb(c.R, c.G, c.B);
             }

@@ -119,6 +119,7 @@ namespace PririRo.View
             }
             else
             {
+                ImageCtrl.ContextMenu?.Dispose();
                 ImageCtrl.ContextMenu = CreateMenu();
             }
         }
@@ -220,16 +221,18 @@ namespace PririRo.View
                             // for which IsPaternity(this) is false.
                             if (!this._currMoveTargetNode.IsPaternity(this))
                             {
-                                // The old parent and index are captured before the action runs so
-                                // undo restores the original spot. Redo passes a null index and
-                                // leaves placement to ChangeParent.
+                                // The old parent and the index at the press are captured before the
+                                // action runs so undo restores the spot from before the drag. Redo
+                                // passes a null index and leaves placement to ChangeParent.
                                 var oldParentNode = this.ParentNode;
-                                var oldNodeIndex = GetNodeIndex();
+                                var oldNodeIndex = _srcNodeIndex;
                                 var newParentNode = _currMoveTargetNode;
                                 ParentPage.UndoMG.RunAndRegisterUndoAction(
                                     () => ChangeParent(newParentNode, null),
                                     () => ChangeParent(oldParentNode, oldNodeIndex));
                                 _currMoveTargetNode.IsFold = false;
+                                // Undoing the new parent also undoes a reorder made during the drag.
+                                _srcNodeIndex = GetNodeIndex();
                             }
                         }
 
@@ -315,6 +318,7 @@ namespace PririRo.View
                 // ratio.
                 this._imageOrgSize = tmpImg.Size;
                 ImageCtrl.BackgroundImage = (Image)tmpImg.Clone();
+                tmpImg.Dispose();
 
                 this.AdjustImageCtrlSizeWithSameXYRatio(_imageMaxWidth);// 如果是固定节点大小模式，那么就先调整图片的大小，然后实现图片的自动压缩
 
@@ -384,8 +388,11 @@ namespace PririRo.View
                 {
                     int targetLeft = ImageCtrl.Left;
                     int targetTop = ImageCtrl.Top;
+                    g.DrawImage(backCtrlImg, new Point(0, 0));
                     g.DrawImage(imgCtrlImg, new Point(targetLeft, targetTop));
                 }
+                backCtrlImg.Dispose();
+                imgCtrlImg.Dispose();
 
                 return bkImage;
             }

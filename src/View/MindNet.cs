@@ -334,11 +334,6 @@ namespace PririRo.View
             map.parentIdentifier = folder.identifier;
             map.SaveToDataBase();
             _fileTreeMgr.DragChildMapsToParent(folder, new List<MMMapModel> { map });
-            // 克隆出的子树节点重新登记
-            foreach (TreeNode item in subtree(_fileTreeMgr.GetTreeNode(map.identifier)))
-            {
-                _fileTreeMgr.AddNodeToTable((string)item.Tag, item);
-            }
         }
 
         private void treeView_File_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)

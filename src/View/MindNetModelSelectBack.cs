@@ -29,8 +29,10 @@ namespace PririRo.View
             base.OnPaint(pe);
             Graphics g = pe.Graphics;
             g.SmoothingMode = SmoothingMode.AntiAlias;
-            Pen pen = new Pen(_lineColor, _lineWidth);
-            g.DrawPath(pen, _backPath);
+            using (Pen pen = new Pen(_lineColor, _lineWidth))
+            {
+                g.DrawPath(pen, _backPath);
+            }
         }
 
         /// <summary>
@@ -50,6 +52,7 @@ namespace PririRo.View
             int originT = DefLineWidth;
             int width = ClientRectangle.Width - DefLineWidth * 2;
             int height = ClientRectangle.Height - DefLineWidth * 2;
+            _backPath?.Dispose();
             _backPath = Util.GetRoundRectanglePath(new Rectangle(originL, originT, width, height), 8);
         }
     }

@@ -52,9 +52,17 @@ namespace PririRo.View
         {
             Graphics graphics = pe.Graphics;
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
-            graphics.FillPath( getBrush(), getFillPath() );
+            using( SolidBrush brush = getBrush() )
+            using( GraphicsPath fillPath = getFillPath() )
+            {
+                graphics.FillPath( brush, fillPath );
+            }
 
-            graphics.DrawPath( getPen(), getBorderPath() );
+            using( Pen pen = getPen() )
+            using( GraphicsPath borderPath = getBorderPath() )
+            {
+                graphics.DrawPath( pen, borderPath );
+            }
 
             // Base painting draws the text last, so it stays on top of fill and border.
             base.OnPaint( pe );

@@ -91,6 +91,7 @@ namespace PririRo.View
                 {
                     e.Graphics.FillPath(brush, _backGroundpath);
                 }
+                brush.Dispose();
 
                 // The draw order is fill, click border, normal border, then hover border. Click
                 // and hover share one path and width, so when both apply the hover color covers
@@ -104,6 +105,7 @@ namespace PririRo.View
                         mouseClickPen.StartCap = LineCap.Round;
 
                         e.Graphics.DrawPath(mouseClickPen, MouseHoverBorderPath);
+                        mouseClickPen.Dispose();
                     }
                 }
 
@@ -115,6 +117,7 @@ namespace PririRo.View
                     normalPen.StartCap = LineCap.Round;
 
                     e.Graphics.DrawPath(normalPen, NormalBorderPath);
+                    normalPen.Dispose();
                 }
 
                 //鼠标放上类边框
@@ -127,6 +130,7 @@ namespace PririRo.View
                         choicePen.StartCap = LineCap.Round;
 
                         e.Graphics.DrawPath(choicePen, MouseHoverBorderPath);
+                        choicePen.Dispose();
                     }
                 }
 
@@ -265,7 +269,9 @@ namespace PririRo.View
             }
             else
             {
-                // For any other button, the context menu is rebuilt on each press.
+                // For any other button, the context menu is rebuilt on each press and the old one
+                // disposed.
+                this.ContextMenu?.Dispose();
                 this.ContextMenu = TargetNode.CreateMenu();
             }
 
@@ -305,6 +311,8 @@ namespace PririRo.View
                     int v = 0;
                     if (_isDownInLeftSideRegion)
                     {
+                        // Past the minimum width the node stops moving, so its right edge stays put.
+                        resui = Math.Min(resui, _textBoxorSize.Width - TargetNode.TextBoxMinWidth);
                         v = _contentLableOrMaxWidth - resui;
                         u = _textBoxorSize.Width - resui;
                         TargetNode.Location = new Point(_targetNodeorPosition.X + resui, _targetNodeorPosition.Y);
@@ -370,6 +378,7 @@ namespace PririRo.View
                    _currMoveTargetNode = TargetNode.SelectMoveTargetNode(moveHelperPos);
                     if (_currMoveTargetNode != null)
                     {
+                        _currMoveNodeBorderColor = _currMoveTargetNode.BackCtrl.NormalBorderColor;
                         if (_currMoveTargetNode.Type != MMNodeType.Label && _currMoveTargetNode.Type != MMNodeType.Image)
                             TargetNode.ParentPage.ShowNodeMoveTipLable(_currMoveTargetNode);
                     }

@@ -31,8 +31,10 @@ namespace PririRo.View
             base.OnPaint(pe);
             Graphics graphics = pe.Graphics;
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
-            Pen pen = new Pen(deflineColor, deflineWidth);
-            graphics.DrawPath(pen, _framePath);
+            using (Pen pen = new Pen(deflineColor, deflineWidth))
+            {
+                graphics.DrawPath(pen, _framePath);
+            }
         }
 
         private void initFramePath()
