@@ -376,6 +376,13 @@ namespace PririRo.Tests
             Assert.Throws<NullReferenceException>(() => model.SaveData());
             Assert.False(db.IsInTransaction);
             Assert.Null(db.Find<WorkSpaceTable>(s));
+
+            // A node with a malformed field is refused, not stored half read.
+            s = Guid.NewGuid().ToString("N");
+            model = Download(s, true);
+            model.tnodes[1].imageSize = "{Width=abc, Height=80}";
+            Assert.Throws<FormatException>(() => model.SaveData());
+            Assert.Null(db.Find<NodeTable>(s + "n1"));
         }
         #endregion
     }

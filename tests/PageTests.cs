@@ -130,6 +130,9 @@ namespace PririRo.Tests
                 var helper = page.AddNodeHelper;
                 Assert.Same(page.PictureBox, helper.Parent);
                 Assert.True(helper.Bottom > root.Bottom);
+                // The outline, pen width included, lies inside the helper.
+                var outline = (System.Drawing.Drawing2D.GraphicsPath)typeof(AddNodeHelper).GetField("_path", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(helper);
+                Assert.True(outline.GetBounds().Right + 1 <= helper.Width);
                 // The upper part of "+" lies under the node's own button row.
                 var p = root.PointToClient(helper.PointToScreen(new Point(helper.Width - 8, helper.Height - 14)));
                 Assert.True(p.Y < root.Height);
@@ -369,6 +372,43 @@ namespace PririRo.Tests
             }
         }
 
+        static void CornerDrag(MMImageNode img, Point corner, int dx, int dy)
+        {
+            Control back = img.BackCtrl;
+            Raise(back, "MouseMove", new MouseEventArgs(MouseButtons.None, 0, corner.X, corner.Y, 0));
+            Cursor.Position = back.PointToScreen(corner);
+            Raise(back, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, corner.X, corner.Y, 0));
+            Cursor.Position = back.PointToScreen(new Point(corner.X + dx, corner.Y + dy));
+            Raise(back, "MouseMove", new MouseEventArgs(MouseButtons.Left, 0, corner.X + dx, corner.Y + dy, 0));
+        }
+
+        [Fact]
+        public void PictureCornerDragsKeepTheOppositeEdgesInPlace()
+        {
+            using (var win = Open(PageLayoutType.VertiLayout, out var page))
+            {
+                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                using (var bmp = new Bitmap(200, 100)) bmp.Save(file, ImageFormat.Png);
+                page.RootNode.InsertImage(file);
+                var img = (MMImageNode)page.RootNode.Childs.Single();
+
+                Rectangle start = img.Bounds;
+                CornerDrag(img, new Point(2, img.Height - 2), -40, 0);
+                Assert.Equal(start.Right, img.Right);
+                Assert.True(img.Width > start.Width);
+                Raise(img.BackCtrl, "MouseUp", Left);
+
+                foreach (bool left in new[] { true, false })
+                {
+                    start = img.Bounds;
+                    CornerDrag(img, new Point(left ? 2 : img.Width - 2, 2), left ? -30 : 30, -10);
+                    Assert.Equal(start.Bottom, img.Bottom);
+                    Assert.True(img.Height > start.Height);
+                    Raise(img.BackCtrl, "MouseUp", Left);
+                }
+            }
+        }
+
         [Fact]
         public void J12_ExpandButtonFoldsChildrenSavedAndOutOfLayout()
         {
@@ -460,6 +500,44 @@ namespace PririRo.Tests
         }
 
         [Fact]
+        public void PictureDropAfterReorderIsUndoneToPlaceBeforeDrag()
+        {
+            using (var win = Open(PageLayoutType.VertiLayout, out var page))
+            {
+                var root = page.RootNode;
+                var n0 = Add(root);
+                var n1 = Add(root);
+                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                using (var bmp = new Bitmap(40, 40)) bmp.Save(file, ImageFormat.Png);
+                root.InsertImage(file);
+                var img = (MMImageNode)root.Childs[2];
+
+                Set(img, "_isMouseDown", true);
+                Set(img, "_srcNodeIndex", img.GetNodeIndex());
+                img.MoveToParentNode(root, page.LayoutHelper.GetNodeInsertIndexWithMousePosition(img, new Point(n0.Left - 1, n0.Top), img.Location));
+                Set(img, "_currMoveTargetNode", n1);
+                Raise(img.ImageCtrl, "MouseUp", Left);
+                Assert.Same(n1, img.ParentNode);
+
+                page.UndoMG.Undo();
+                Assert.Equal(new MMBaseNode[] { n0, n1, img }, root.Childs);
+                Assert.Equal(img.NodeModel.identifier, Stored(root).subNodeIdentifiers[2]);
+            }
+        }
+
+        [Fact]
+        public void HalfTransparentNodeColourIsShownOpaque()
+        {
+            using (var win = Open(PageLayoutType.VertiLayout, out var page))
+            {
+                var node = Add(page.RootNode);
+                node.NodeModel.contentColor = Color.FromArgb(128, 200, 100, 50);
+                page.ReflushNodeSkins();
+                Assert.Equal(Color.FromArgb(200, 100, 50), node.TextBox.BackColor);
+            }
+        }
+
+        [Fact]
         public void TextNodeMoveAmongSiblingsUndoneAndRedone()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
@@ -546,6 +624,13 @@ namespace PririRo.Tests
                 Assert.Same(page.MapModel, child.MapModel.parentFileModle);
                 var childRoot = Root(child);
                 Assert.True(childRoot.HasChildMapReturnBtn && childRoot.ChildMapReturnBtn.Visible);
+                // In each layout the root's text sits in its box, below the return button.
+                foreach (int tab in new[] { 2, 3, 0 })
+                {
+                    win.ChangeCurrPageSkin(tab, 0);
+                    Assert.True(childRoot.BackCtrl.Top > 0);
+                    Assert.Equal(childRoot.BackCtrl.Top + childRoot.BackCtrl.Padding.Top, childRoot.TextBox.Top);
+                }
 
                 Raise(childRoot.ChildMapReturnBtn, "Click", EventArgs.Empty);
                 Assert.Same(page, win.CurrentPage);
