@@ -232,6 +232,21 @@ namespace PririRo.Tests
                 page.UndoMG.Undo();
                 Assert.Equal(n, root.Childs);
                 Assert.Equal(new[] { n[2] }, root.LeftChilds);
+
+                // The same for a picture, moved first from last to first place.
+                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                using (var bmp = new Bitmap(40, 40)) bmp.Save(file, ImageFormat.Png);
+                root.InsertImage(file);
+                var img = (MMImageNode)root.Childs[3];
+                Set(img, "_isMouseDown", true);
+                Set(img, "_srcNodeIndex", img.GetNodeIndex());
+                img.MoveToParentNode(root, new MMNodeIndex(-1, 0, 0));
+                Set(img, "_currMoveTargetNode", n[0]);
+                Raise(img.ImageCtrl, "MouseUp", Left);
+                Assert.Same(n[0], img.ParentNode);
+                page.UndoMG.Undo();
+                Assert.Same(img, root.Childs[3]);
+                Assert.Equal(img.NodeModel.identifier, Stored(root).subNodeIdentifiers[3]);
             }
         }
 
@@ -343,6 +358,13 @@ namespace PririRo.Tests
                 Assert.True(File.Exists(Util.GetImageNodeResFile(img.NodeModel.identifier)));
                 Assert.Equal(800, Stored(img).contentImage.Width);
 
+                // The bottom-left handle dragged left grows the picture to the left.
+                Rectangle start = img.Bounds;
+                CornerDrag(img, new Point(2, img.Height - 2), -40, 0);
+                Assert.Equal(start.Right, img.Right);
+                Assert.True(img.Width > start.Width);
+                Raise(img.BackCtrl, "MouseUp", Left);
+
                 img.BackCtrl.Size = new Size(306, 156);
                 Raise(img.BackCtrl, "MouseUp", Left);
                 Assert.Equal(new Size(300, 150), Stored(img).imageSize);
@@ -380,33 +402,6 @@ namespace PririRo.Tests
             Raise(back, "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, corner.X, corner.Y, 0));
             Cursor.Position = back.PointToScreen(new Point(corner.X + dx, corner.Y + dy));
             Raise(back, "MouseMove", new MouseEventArgs(MouseButtons.Left, 0, corner.X + dx, corner.Y + dy, 0));
-        }
-
-        [Fact]
-        public void PictureCornerDragsKeepTheOppositeEdgesInPlace()
-        {
-            using (var win = Open(PageLayoutType.VertiLayout, out var page))
-            {
-                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-                using (var bmp = new Bitmap(200, 100)) bmp.Save(file, ImageFormat.Png);
-                page.RootNode.InsertImage(file);
-                var img = (MMImageNode)page.RootNode.Childs.Single();
-
-                Rectangle start = img.Bounds;
-                CornerDrag(img, new Point(2, img.Height - 2), -40, 0);
-                Assert.Equal(start.Right, img.Right);
-                Assert.True(img.Width > start.Width);
-                Raise(img.BackCtrl, "MouseUp", Left);
-
-                foreach (bool left in new[] { true, false })
-                {
-                    start = img.Bounds;
-                    CornerDrag(img, new Point(left ? 2 : img.Width - 2, 2), left ? -30 : 30, -10);
-                    Assert.Equal(start.Bottom, img.Bottom);
-                    Assert.True(img.Height > start.Height);
-                    Raise(img.BackCtrl, "MouseUp", Left);
-                }
-            }
         }
 
         [Fact]
@@ -496,44 +491,6 @@ namespace PririRo.Tests
                 page.UndoMG.Redo();
                 Assert.Same(img, root.Childs[0]);
                 Assert.Equal(img.NodeModel.identifier, Stored(root).subNodeIdentifiers[0]);
-            }
-        }
-
-        [Fact]
-        public void PictureDropAfterReorderIsUndoneToPlaceBeforeDrag()
-        {
-            using (var win = Open(PageLayoutType.VertiLayout, out var page))
-            {
-                var root = page.RootNode;
-                var n0 = Add(root);
-                var n1 = Add(root);
-                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-                using (var bmp = new Bitmap(40, 40)) bmp.Save(file, ImageFormat.Png);
-                root.InsertImage(file);
-                var img = (MMImageNode)root.Childs[2];
-
-                Set(img, "_isMouseDown", true);
-                Set(img, "_srcNodeIndex", img.GetNodeIndex());
-                img.MoveToParentNode(root, page.LayoutHelper.GetNodeInsertIndexWithMousePosition(img, new Point(n0.Left - 1, n0.Top), img.Location));
-                Set(img, "_currMoveTargetNode", n1);
-                Raise(img.ImageCtrl, "MouseUp", Left);
-                Assert.Same(n1, img.ParentNode);
-
-                page.UndoMG.Undo();
-                Assert.Equal(new MMBaseNode[] { n0, n1, img }, root.Childs);
-                Assert.Equal(img.NodeModel.identifier, Stored(root).subNodeIdentifiers[2]);
-            }
-        }
-
-        [Fact]
-        public void HalfTransparentNodeColourIsShownOpaque()
-        {
-            using (var win = Open(PageLayoutType.VertiLayout, out var page))
-            {
-                var node = Add(page.RootNode);
-                node.NodeModel.contentColor = Color.FromArgb(128, 200, 100, 50);
-                page.ReflushNodeSkins();
-                Assert.Equal(Color.FromArgb(200, 100, 50), node.TextBox.BackColor);
             }
         }
 

@@ -241,6 +241,9 @@ namespace PririRo.Tests
             var types = new[] { typeof(SkinTab1), typeof(SkinTab2), typeof(SkinTab3), typeof(SkinTab4) };
             var layouts = new[] { PageLayoutType.VertiLayout, PageLayoutType.VertiLayout, PageLayoutType.Classical, PageLayoutType.HoriLayout };
             var lines = new[] { MMLineType.Normal, MMLineType.Poly, MMLineType.Normal, MMLineType.Normal };
+            // A node's own colour wins over the skin's; a half-transparent one is shown opaque.
+            var root = (MMNormalNode)form.CurrentPage.RootNode;
+            root.NodeModel.contentColor = Color.FromArgb(128, 200, 100, 50);
             for (int t = 0; t < 4; t++)
             {
                 shows[t]();
@@ -251,6 +254,7 @@ namespace PririRo.Tests
                 Assert.Equal(layouts[t], map.layoutType);
                 Assert.Equal(lines[t], map.lineType);
                 Assert.Equal(t + 5, map.skinIndex);
+                Assert.Equal(Color.FromArgb(200, 100, 50), root.TextBox.BackColor);
 
                 shows[(t + 1) % 4]();
                 tool.ReflushView(map);
