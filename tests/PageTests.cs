@@ -555,13 +555,17 @@ namespace PririRo.Tests
             {
                 var a = Add(page.RootNode);
                 Add(a, MMNodeType.Label);
+                Add(a);
+                Add(a);
                 var b = Add(page.RootNode);
                 Menu(a, "复制");
                 Menu(b, "粘贴");
                 var copy = b.Childs.Single();
                 Assert.StartsWith("copy", copy.NodeModel.identifier);
                 Assert.Equal(a.NodeModel.nodeString, copy.NodeModel.nodeString);
-                var copyNote = copy.Childs.Single();
+                // The third child sits on the left, in the copy as well.
+                Assert.Equal(new[] { copy.Childs[2].NodeModel.identifier }, Stored(copy).leftNodeIDs);
+                var copyNote = copy.Childs[0];
                 Assert.Equal("标注", copyNote.NodeModel.nodeString);
                 Assert.Equal(b.NodeModel.identifier, Stored(copy).parentIdentifier);
                 Assert.Equal(copy.NodeModel.identifier, Stored(copyNote).parentIdentifier);
