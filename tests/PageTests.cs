@@ -79,6 +79,13 @@ namespace PririRo.Tests
             Raise(node.BackCtrl, "MouseUp", Left);
         }
 
+        static void InsertPicture(MMBaseNode parent, int width, int height)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+            using (var bmp = new Bitmap(width, height)) bmp.Save(file, ImageFormat.Png);
+            parent.InsertImage(file);
+        }
+
         static int LinePixels(MindNetPage page)
         {
             using (var bmp = new Bitmap(page.PictureBox.Width, page.PictureBox.Height))
@@ -234,9 +241,7 @@ namespace PririRo.Tests
                 Assert.Equal(new[] { n[2] }, root.LeftChilds);
 
                 // The same for a picture, moved first from last to first place.
-                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-                using (var bmp = new Bitmap(40, 40)) bmp.Save(file, ImageFormat.Png);
-                root.InsertImage(file);
+                InsertPicture(root, 40, 40);
                 var img = (MMImageNode)root.Childs[3];
                 Set(img, "_isMouseDown", true);
                 Set(img, "_srcNodeIndex", img.GetNodeIndex());
@@ -349,9 +354,7 @@ namespace PririRo.Tests
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
-                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-                using (var bmp = new Bitmap(800, 400)) bmp.Save(file, ImageFormat.Png);
-                page.RootNode.InsertImage(file);
+                InsertPicture(page.RootNode, 800, 400);
 
                 var img = (MMImageNode)page.RootNode.Childs.Single();
                 Assert.Equal(new Size(606, 306), img.Size);
@@ -474,9 +477,7 @@ namespace PririRo.Tests
                 var root = page.RootNode;
                 var n0 = Add(root);
                 Add(root);
-                string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-                using (var bmp = new Bitmap(40, 40)) bmp.Save(file, ImageFormat.Png);
-                root.InsertImage(file);
+                InsertPicture(root, 40, 40);
                 var img = (MMImageNode)root.Childs[2];
 
                 Set(img, "_isMouseDown", true);

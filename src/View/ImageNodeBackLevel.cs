@@ -344,7 +344,6 @@ namespace PririRo.View
                     #region 右上角
 
                     width = _nodeOrgSize.Width + xMove;
-                    height = _nodeOrgSize.Height - yMove;
                     Width = width > MinWidth ? width : MinWidth;
                     Height = (int)(Width * _xyRatio);
                     Parent.Top = _nodeOrgPos.Y + _nodeOrgSize.Height - Height;
