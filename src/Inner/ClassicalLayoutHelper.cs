@@ -303,9 +303,9 @@ namespace PririRo.Inner
                 physicalNode.TextBox.Location = new Point(labelX, labelY);
                 physicalNode.SetContentLablePos(physicalNode.TextBox.TextAlign);
 
-                int removeNodeX = physicalNode.BackCtrl.Left;
-                int removeNodeY = physicalNode.BackCtrl.Bottom - 2;
-                physicalNode.AddNoteNodeBtn.Location = new Point(removeNodeX, removeNodeY);
+                int addNoteNodeX = physicalNode.BackCtrl.Left;
+                int addNoteNodeY = physicalNode.BackCtrl.Bottom - 2;
+                physicalNode.AddNoteNodeBtn.Location = new Point(addNoteNodeX, addNoteNodeY);
 
                 int addNodeX = physicalNode.BackCtrl.Right - physicalNode.AddNormalNodeBtn.Width;
                 int addNodeY = physicalNode.BackCtrl.Bottom - 2;
@@ -361,8 +361,6 @@ namespace PririRo.Inner
                 node.layoutPosiUtil = new LayoutPostionUtil();
             }
 
-            Size requireSize = new Size(0, 0);
-
             List<MMBaseNode> childNodes = node.Childs; //叶子节点
 
             // 累加的子节点高度
@@ -410,7 +408,7 @@ namespace PririRo.Inner
             if (childNodes.Count != 0
                 && !node.IsFold)
             {
-                int height = 0;
+                int subChildMaxWidth = 0;
                 if (node.ParentNode == null)
                 {
                     foreach (MMBaseNode item in node.RightChilds)
@@ -440,11 +438,10 @@ namespace PririRo.Inner
                     {
                         Size size = GetTotalNeedsSizeForNode(item);
                         accumulativeSubNodesHeight += size.Height;
-                        // Despite its name, height here keeps the widest child subtree, and
-                        // SubNeedsSize stores it as the width.
-                        height = Math.Max(height, size.Width);
+                        // Keeps the widest child subtree, which SubNeedsSize stores as the width.
+                        subChildMaxWidth = Math.Max(subChildMaxWidth, size.Width);
                     }
-                    node.layoutPosiUtil.SubNeedsSize = new Size(height, accumulativeSubNodesHeight);
+                    node.layoutPosiUtil.SubNeedsSize = new Size(subChildMaxWidth, accumulativeSubNodesHeight);
                 }
 
                 if (node.ParentNode == null)
@@ -466,7 +463,7 @@ namespace PririRo.Inner
                 }
                 else
                 {
-                    accumulativeSubNodesWidth = childNodes.Count > 0 ? (node.Width + tempHorGap) + height : node.Width + height;
+                    accumulativeSubNodesWidth = childNodes.Count > 0 ? (node.Width + tempHorGap) + subChildMaxWidth : node.Width + subChildMaxWidth;
                     // A subtree is never shorter than its own node plus spacing, even when its
                     // children together are smaller.
                     accumulativeSubNodesHeight = Math.Max(totalHeight, accumulativeSubNodesHeight);
@@ -488,8 +485,7 @@ namespace PririRo.Inner
             node.layoutPosiUtil.TotalNeedsSize = new Size(accumulativeSubNodesWidth, accumulativeSubNodesHeight);
             node.layoutPosiUtil.needHeight = totalHeight;
 
-            requireSize = new Size(accumulativeSubNodesWidth, accumulativeSubNodesHeight); ;
-            return requireSize;
+            return new Size(accumulativeSubNodesWidth, accumulativeSubNodesHeight);
         }
 
         /// <summary>
@@ -707,12 +703,12 @@ namespace PririRo.Inner
 
                     // Control points are set at fixed fractions of the span from each end, giving
                     // an S-curve; the factors come from LayoutHelper.
-                    int x0 = (int)(p1.X + (p4.X - p1.X) * LayoutHelper.xFactorH);
-                    int y0 = (int)(p1.Y + (p4.Y - p1.Y) * LayoutHelper.yFactorH);
+                    int x2 = (int)(p1.X + (p4.X - p1.X) * LayoutHelper.xFactorH);
+                    int y2 = (int)(p1.Y + (p4.Y - p1.Y) * LayoutHelper.yFactorH);
                     int x3 = (int)(p4.X - (p4.X - p1.X) * LayoutHelper.xFactorH);
                     int y3 = (int)(p4.Y - (p4.Y - p1.Y) * LayoutHelper.yFactorH);
 
-                    Point p2 = new Point(x0, y0);
+                    Point p2 = new Point(x2, y2);
                     Point p3 = new Point(x3, y3);
 
                     path1.AddBezier(p1, p2, p3, p4);
@@ -926,8 +922,8 @@ namespace PririRo.Inner
                     index.TotalIndex = parentNode.Childs.IndexOf(node);
                 }
 
-                int tempHeightPreCache = 0;
-                bool flag = false;
+                int movedOffset = 0;
+                bool hasInsertIndex = false;
                 bool rightRoot = false;
                 List<MMBaseNode> tempNodesCache = new List<MMBaseNode>();//广度优先查找缓存
                 int preIndex = 0;
@@ -947,7 +943,7 @@ namespace PririRo.Inner
                             tempNodesCache.AddRange(parentNode.RightChilds);
                             // The drag stays on the right side, so it falls through to the up/down
                             // search below, using the right list and preIndex from that list.
-                            tempHeightPreCache = sourcePosition.Y - currentPosition.Y;
+                            movedOffset = sourcePosition.Y - currentPosition.Y;
                             rightRoot = true;
                         }
                         else
@@ -966,12 +962,12 @@ namespace PririRo.Inner
                                 int offset = tempNode.Location.Y - currentPosition.Y;
                                 if (offset > 0)
                                 {
-                                    flag = true;
+                                    hasInsertIndex = true;
                                     index.LeftIndex = tempNodesCache.IndexOf(tempNode);
                                     break;
                                 }
                             }
-                            if (!flag)
+                            if (!hasInsertIndex)
                             {
                                 index.LeftIndex = tempNodesCache.Count;
                             }
@@ -986,7 +982,7 @@ namespace PririRo.Inner
                         {
                             //目标位置左
                             tempNodesCache.AddRange(parentNode.LeftChilds);
-                            tempHeightPreCache = sourcePosition.Y - currentPosition.Y;
+                            movedOffset = sourcePosition.Y - currentPosition.Y;
                         }
                         else
                         {
@@ -1001,12 +997,12 @@ namespace PririRo.Inner
                                 int offset = tempNode.Location.Y - currentPosition.Y;
                                 if (offset > 0)
                                 {
-                                    flag = true;
+                                    hasInsertIndex = true;
                                     index.RightIndex = tempNodesCache.IndexOf(tempNode);
                                     break;
                                 }
                             }
-                            if (!flag)
+                            if (!hasInsertIndex)
                             {
                                 index.RightIndex = tempNodesCache.Count;
                             }
@@ -1017,7 +1013,7 @@ namespace PririRo.Inner
                 else
                 {
                     //子节点在做节点树位置变更时不考虑左右
-                    tempHeightPreCache = sourcePosition.Y - currentPosition.Y;
+                    movedOffset = sourcePosition.Y - currentPosition.Y;
 
                     // Below the first level the left and right lists are not used; Childs alone
                     // gives the order, and only TotalIndex is changed.
@@ -1028,7 +1024,7 @@ namespace PririRo.Inner
                 // A positive value means the pointer has moved up from where the drag began, so
                 // only siblings above the node's old slot are searched; otherwise only siblings
                 // from the old slot downward are searched.
-                if (tempHeightPreCache > 0)
+                if (movedOffset > 0)
                 {
                     try
                     {
@@ -1048,7 +1044,7 @@ namespace PririRo.Inner
                             int offset = 0 - (currentPosition.Y - tempNode.Location.Y);
                             if (offset > 0)
                             {
-                                flag = true;
+                                hasInsertIndex = true;
                                 // 得到插入的节点位置索引，判断是否原位置
                                 int tempIndex = tempNodesCache.IndexOf(tempNode);
                                 // Landing on the node's own slot leaves the index as filled in
@@ -1104,7 +1100,7 @@ namespace PririRo.Inner
                             int offset = tempNode.Location.Y + tempNode.Height - currentPosition.Y;
                             if (offset < 0)
                             {
-                                flag = true;
+                                hasInsertIndex = true;
                                 // 得到插入的节点位置索引，判断是否原位置
                                 int tempIndex = tempNodesCache.IndexOf(tempNode);
                                 if (tempIndex != preIndex)

@@ -73,7 +73,6 @@ namespace PririRo.Inner
                 MMBaseNode parentBase = node.ParentNode;
                 {
                     int movedOffset = 0;
-                    bool hasInsertIndex = false;
                     List<MMBaseNode> nodes = new List<MMBaseNode>();
                     int sourceIndex = 0;
                     // Positive when the pointer moved up from where the drag began, so only the
@@ -101,10 +100,9 @@ namespace PririRo.Inner
                                 // Positive when the pointer is above this sibling's top edge; for
                                 // example, a top at 120 and a pointer at 100 gives 20, so the node
                                 // goes to that sibling's slot.
-                                int cha = -(currentPosition.Y - subChildNode.Location.Y);
-                                if (cha > 0)
+                                int offset = -(currentPosition.Y - subChildNode.Location.Y);
+                                if (offset > 0)
                                 {
-                                    hasInsertIndex = true;
                                     int sindex = nodes.IndexOf(subChildNode);
                                     //如果新位置 和 原有位置相同
                                     if (sindex != sourceIndex)
@@ -136,10 +134,9 @@ namespace PririRo.Inner
                                 MMBaseNode subChildNode = nodes[i];
                                 // Negative when the pointer is below this sibling; a top at 100
                                 // with height 30 and a pointer at 140 gives -10.
-                                int cha = subChildNode.Location.Y + subChildNode.Height - currentPosition.Y;
-                                if (cha < 0)
+                                int offset = subChildNode.Location.Y + subChildNode.Height - currentPosition.Y;
+                                if (offset < 0)
                                 {
-                                    hasInsertIndex = true;
                                     int sindex = nodes.IndexOf(subChildNode);
                                     if (sindex != sourceIndex)
                                         index.TotalIndex = sindex;
@@ -161,34 +158,32 @@ namespace PririRo.Inner
         /// <summary>
         /// The sideways size counts the expand button to the right of the body, plus the add
         /// buttons below it and the return button above it when shown. The button rows overlap the
-        /// body by 2 pixels, hence the -2. The local names are swapped: heigt holds the width and
-        /// weith the height.
+        /// body by 2 pixels, hence the -2.
         /// </summary>
         internal override Size GetNodeSize(MMBaseNode node)
         {
             if (node is MMNormalNode)
             {
                 MMNormalNode normalbase = (MMNormalNode)node;
-                int heigt, weith;
+                int width, height;
                 // The body is resized to wrap the text box plus its padding before the node size
                 // is read, so it must run before the lines below it.
                 int BackControlHeight = normalbase.TextBox.Height + normalbase.BackCtrl.Padding.Top + normalbase.BackCtrl.Padding.Bottom;
                 int BackControlWidth = normalbase.TextBox.Width + normalbase.BackCtrl.Padding.Left + normalbase.BackCtrl.Padding.Right;
                 normalbase.BackCtrl.Size = new Size(BackControlWidth, BackControlHeight);
-                heigt = 0;
-                weith = 0;
+                width = 0;
+                height = 0;
                 if (!normalbase.HasChildMapReturnBtn)
                 {
-                    heigt = normalbase.BackCtrl.Width + normalbase.ExpendButton.Width;
-                    weith = normalbase.BackCtrl.Height + normalbase.AddNoteNodeBtn.Height - 2;
+                    width = normalbase.BackCtrl.Width + normalbase.ExpendButton.Width;
+                    height = normalbase.BackCtrl.Height + normalbase.AddNoteNodeBtn.Height - 2;
                 }
                 else
                 {
-                    heigt = normalbase.BackCtrl.Width + normalbase.ExpendButton.Width;
-                    weith = normalbase.BackCtrl.Height + normalbase.AddNoteNodeBtn.Height + normalbase.ChildMapReturnBtn.Height - 2;
+                    width = normalbase.BackCtrl.Width + normalbase.ExpendButton.Width;
+                    height = normalbase.BackCtrl.Height + normalbase.AddNoteNodeBtn.Height + normalbase.ChildMapReturnBtn.Height - 2;
                 }
-                Size size = new Size(heigt, weith);
-                return size;
+                return new Size(width, height);
             }
             else if (node is MMImageNode)
             {
@@ -217,12 +212,12 @@ namespace PririRo.Inner
                 }
                 //BackControl的大小应该根据textBox改变而改变。
                 normalNode.BackCtrl.Location = new Point(0, childMapReturnBtnHeight);
-                int BackCtrlX, BackCtrlY;
+                int labelX, labelY;
                 //相对于根节点
-                BackCtrlX = (normalNode.BackCtrl.Width - normalNode.TextBox.Width) / 2;
+                labelX = (normalNode.BackCtrl.Width - normalNode.TextBox.Width) / 2;
                 // The text box sits in the node, so the body's top offset is added to the padding.
-                BackCtrlY = normalNode.BackCtrl.Padding.Top + normalNode.BackCtrl.Top;
-                normalNode.TextBox.Location = new Point(BackCtrlX, BackCtrlY);
+                labelY = normalNode.BackCtrl.Padding.Top + normalNode.BackCtrl.Top;
+                normalNode.TextBox.Location = new Point(labelX, labelY);
                 normalNode.SetContentLablePos(normalNode.TextBox.TextAlign);
 
                 //给节点添加按钮
@@ -272,11 +267,10 @@ namespace PririRo.Inner
                 + LayoutHelper.LeftMargin + LayoutHelper.RightMargin;
             int contextHeight = rootNode.layoutPosiUtil.TotalNeedsSize.Height
                 + LayoutHelper.LeftMargin + LayoutHelper.RightMargin;
-            Rectangle rect = new Rectangle(rootNode.Left - LayoutHelper.LeftMargin,
+            return new Rectangle(rootNode.Left - LayoutHelper.LeftMargin,
                 centerOfRect(rootNode.Bounds).Y - contextHeight / 2,
                 contextWidth,
                 contextHeight);
-            return rect;
         }
 
         /// <summary>
@@ -355,9 +349,9 @@ namespace PririRo.Inner
             if (node.ParentNode == null)
             {
                 Size pboxSize = ParentPage.PictureBox.Size;
-                // The root is put 50 pixels from the left edge and centred vertically in the
-                // picture box.
-                nodePoint = new Point(50, (pboxSize.Height - node.Height) / 2);
+                // The root is put LeftMargin pixels from the left edge and centred vertically in
+                // the picture box.
+                nodePoint = new Point(LayoutHelper.LeftMargin, (pboxSize.Height - node.Height) / 2);
             }
             else
             {

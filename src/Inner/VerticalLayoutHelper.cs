@@ -88,7 +88,6 @@ namespace PririRo.Inner
                     index.TotalIndex = parentBase.Childs.IndexOf(node);
                 }
                     int movedOffset = 0;
-                    bool hasInsertIndex = false;
                     List<MMBaseNode> nodes = new List<MMBaseNode>();
                     int sourceIndex = 0;
                     // Positive when the pointer moved left from where the drag began, so only the
@@ -110,10 +109,9 @@ namespace PririRo.Inner
                             {
                                 MMBaseNode subChildNode = nodes[i];
                                 // Positive when the pointer is left of this sibling's left edge.
-                                int cha = subChildNode.Location.X - currentPosition.X;
-                                if (cha > 0)
+                                int offset = subChildNode.Location.X - currentPosition.X;
+                                if (offset > 0)
                                 {
-                                    hasInsertIndex = true;
                                     int sindex = nodes.IndexOf(subChildNode);
                                     //如果新位置 和 原有位置相同
                                     if (sindex != sourceIndex)
@@ -141,10 +139,9 @@ namespace PririRo.Inner
                             for (int i = nodes.Count - 1; i >= sourceIndex; i--)
                             {
                                 MMBaseNode subChildNode = nodes[i];
-                                int cha = subChildNode.Location.X + subChildNode.Width - currentPosition.X;
-                                if (cha < 0)
+                                int offset = subChildNode.Location.X + subChildNode.Width - currentPosition.X;
+                                if (offset < 0)
                                 {
-                                    hasInsertIndex = true;
                                     int sindex = nodes.IndexOf(subChildNode);
                                     if(sindex != sourceIndex)
                                         index.TotalIndex = sindex;
@@ -173,40 +170,38 @@ namespace PririRo.Inner
             int contextHeight = rootNode.layoutPosiUtil.TotalNeedsSize.Height + LayoutHelper.LeftMargin + LayoutHelper.RightMargin;
             // Centred horizontally on the root and starting a top margin above it. The height adds
             // the left and right margins, not the top and bottom ones.
-            Rectangle rect = new Rectangle(centerOfRect(rootNode.Bounds).X - contextWidth / 2,
+            return new Rectangle(centerOfRect(rootNode.Bounds).X - contextWidth / 2,
                 rootNode.Location.Y - LayoutHelper.TopMargin,
                 contextWidth,
                 contextHeight);
-            return rect;
         }
 
         /// <summary>
         /// Unlike the sideways layout, the width leaves out the expand button, because that button
-        /// sits below the body here. The names are swapped: heigt holds the width.
+        /// sits below the body here.
         /// </summary>
         internal override Size GetNodeSize(MMBaseNode node)
         {
             if(node is MMNormalNode)
             {
                 MMNormalNode normalbase = (MMNormalNode)node;
-                int heigt, weith;
+                int width, height;
                 int BackControlHeight = normalbase.TextBox.Height + normalbase.BackCtrl.Padding.Top + normalbase.BackCtrl.Padding.Bottom;
                 int BackControlWidth = normalbase.TextBox.Width + normalbase.BackCtrl.Padding.Left + normalbase.BackCtrl.Padding.Right;
                 normalbase.BackCtrl.Size = new Size(BackControlWidth, BackControlHeight);
-                heigt = 0;
-                weith = 0;
+                width = 0;
+                height = 0;
                 if (!normalbase.HasChildMapReturnBtn)
                 {
-                    heigt = normalbase.BackCtrl.Width;
-                    weith = normalbase.BackCtrl.Height + normalbase.AddNoteNodeBtn.Height - 2;
+                    width = normalbase.BackCtrl.Width;
+                    height = normalbase.BackCtrl.Height + normalbase.AddNoteNodeBtn.Height - 2;
                 }
                 else
                 {
-                    heigt = normalbase.BackCtrl.Width;
-                    weith = normalbase.BackCtrl.Height + normalbase.AddNoteNodeBtn.Height + normalbase.ChildMapReturnBtn.Height - 2;
+                    width = normalbase.BackCtrl.Width;
+                    height = normalbase.BackCtrl.Height + normalbase.AddNoteNodeBtn.Height + normalbase.ChildMapReturnBtn.Height - 2;
                 }
-                Size size = new Size(heigt, weith);
-                return size;
+                return new Size(width, height);
             }
             else if(node is MMImageNode)
             {
@@ -230,12 +225,12 @@ namespace PririRo.Inner
                 }
                 //BackControl的大小应该根据textBox改变而改变。
                 normalNode.BackCtrl.Location = new Point(0, childMapReturnBtnHeight);
-                int BackCtrlX, BackCtrlY;
+                int labelX, labelY;
                 //相对于backctrl
-                BackCtrlX = (normalNode.BackCtrl.Width - normalNode.TextBox.Width) / 2;
-                // Unlike the sideways layout, the body's top offset is added here.
-                BackCtrlY = normalNode.BackCtrl.Padding.Top + normalNode.BackCtrl.Top;
-                normalNode.TextBox.Location = new Point(BackCtrlX, BackCtrlY);
+                labelX = (normalNode.BackCtrl.Width - normalNode.TextBox.Width) / 2;
+                // The text box sits in the node, so the body's top offset is added to the padding.
+                labelY = normalNode.BackCtrl.Padding.Top + normalNode.BackCtrl.Top;
+                normalNode.TextBox.Location = new Point(labelX, labelY);
                 normalNode.SetContentLablePos(normalNode.TextBox.TextAlign);
                 
                 //给节点添加按钮
@@ -373,12 +368,12 @@ namespace PririRo.Inner
                 else
                 {
                     // The root is centred on the page plus the default left margin; if the page is
-                    // narrower than the root, the root starts at x 0. Either way it is 50 pixels
-                    // from the top.
+                    // narrower than the root, the root starts at x 0. Either way it is TopMargin
+                    // pixels from the top.
                     x = (pageWidth - node.Width) / 2 + MindNetPage.defLeftMargin;
                 }
 
-                nodePoint = new Point(x, 50);
+                nodePoint = new Point(x, LayoutHelper.TopMargin);
             }
             else
             {
@@ -457,11 +452,11 @@ namespace PririRo.Inner
         private bool needBiggerHeight(Point first, Point second)
         {
 
-            float odds = second.X - first.X;
+            float width = second.X - first.X;
             float height = second.Y - first.Y;
             // A zero height gives infinity when the x distance is positive, so it counts as too
             // steep.
-            float currDegress = odds / height;
+            float currDegress = width / height;
             bool bigger = false;
             if (currDegress > VerticalLayoutHelper.MaxDegress)
             {
