@@ -55,9 +55,9 @@ namespace PririRo.Inner
             // A null or empty workspace list gives an empty list, never null.
             if (tworkspaces != null && tworkspaces.Count > 0)
             {
-                foreach (var m in tworkspaces)
+                foreach (var space in tworkspaces)
                 {
-                    ret.Add(m.GetSpaceModel());
+                    ret.Add(space.GetSpaceModel());
                 }
             }
             return ret;
@@ -70,21 +70,21 @@ namespace PririRo.Inner
             {
           
                 // Workspaces are saved first, then maps, then nodes.
-                foreach (var m in tworkspaces)
+                foreach (var space in tworkspaces)
                 {
-                    var model = m.GetSpaceModel();
+                    var model = space.GetSpaceModel();
                     model.SaveToDataBase();
                 }
 
-                foreach (var m in tfiles)
+                foreach (var file in tfiles)
                 {
-                    var model = m.getMapModel();
+                    var model = file.getMapModel();
                     model.SaveToDataBase();
                 }
 
-                foreach (var m in tnodes)
+                foreach (var node in tnodes)
                 {
-                    var model = m.GetNodeModel();
+                    var model = node.GetNodeModel();
                     model.SaveToDataBase();
                 }
             }
@@ -95,14 +95,14 @@ namespace PririRo.Inner
             // A null node list downloads nothing.
             if (tnodes != null)
             {
-                foreach (var m in tnodes)
+                foreach (var node in tnodes)
                 {
-                    string path = Util.GetImageNodeResFile(m.identifier);
+                    string path = Util.GetImageNodeResFile(node.identifier);
                     // Downloads only when the node has an image address and no local file is found
                     // for its identifier; existing files are never refreshed.
-                    if (!string.IsNullOrEmpty(m.imageUrl) && string.IsNullOrEmpty(path))
+                    if (!string.IsNullOrEmpty(node.imageUrl) && string.IsNullOrEmpty(path))
                     {
-                        DownloadImage(m.imageUrl, Util.CreateImageResPath(m.identifier));
+                        DownloadImage(node.imageUrl, Util.CreateImageResPath(node.identifier));
                     }
                 }
             }

@@ -58,8 +58,6 @@ namespace PririRo.Inner
         private TreeNode createNewNode(MMMapModel mapModel)
         {
             TreeNode result = new TreeNode();
-            //背景文件夹和备注
-            int noteImageIndex = 0;
 
             #region 根据不同类型规定树节点的图片
             //文件夹
@@ -67,14 +65,13 @@ namespace PririRo.Inner
             {
                 result.ImageIndex = FolderTreeViewNodeImageIndex;
                 result.SelectedImageIndex = FolderTreeViewNodeImageIndex;
-                (result as TreeNode).NodeFont = defFolderNodeFont;
+                result.NodeFont = defFolderNodeFont;
             }
             else if (mapModel.type == MMMapType.Item)
             {
-                noteImageIndex = NormalTreeViewNodeImageIndex;
                 result.ImageIndex = NormalTreeViewNodeImageIndex;
                 result.SelectedImageIndex = NormalTreeViewNodeClickImageIndex;
-                (result as TreeNode).NodeFont = defNormalNodeFont;
+                result.NodeFont = defNormalNodeFont;
             }
             #endregion
             result.Text = mapModel.name;
@@ -172,8 +169,7 @@ namespace PririRo.Inner
         /// <returns></returns>
         internal MMMapModel GetMapModel(TreeNode node)
         {
-            string tag = (string)node.Tag;
-            return GetMapModel(tag);
+            return GetMapModel((string)node.Tag);
         }
         /// <summary>
         /// 得到导图对应的树节点，如果不存在则返回null
@@ -232,7 +228,7 @@ namespace PririRo.Inner
         /// <param name="childMaps"></param>
         internal void DragChildMapsToParent(MMMapModel targetMapModel, List<MMMapModel> childMaps)
         {
-            TreeNode targetNode = GetTreeNode((targetMapModel).identifier);
+            TreeNode targetNode = GetTreeNode(targetMapModel.identifier);
             foreach (MMMapModel map in childMaps)
             {
                 TreeNode dragNode = GetTreeNode(map.identifier);
@@ -249,7 +245,6 @@ namespace PririRo.Inner
             if (dragNode == null || targetNode == null) return;
             // The node itself is moved with its whole subtree, so the table entries of the nodes
             // below it stay valid.
-            TreeNode treeNode = dragNode;
             //得到树结点对应的导图对象
             MMMapModel map = GetMapModel(dragNode);
             if (map == null) return;
@@ -258,10 +253,10 @@ namespace PririRo.Inner
             // The old entry must be gone before the Add below, because Dictionary.Add throws on a
             // duplicate key.
             RemoveNode(dragNode);
-            targetNode.Nodes.Add(treeNode); //添加拖动过来的树节点
+            targetNode.Nodes.Add(dragNode); //添加拖动过来的树节点
             targetNode.Expand();    //自动展开树状节点
             //修改结点对应的页面ID
-            _nodesTable.Add(id, treeNode);
+            _nodesTable.Add(id, dragNode);
             //改变旧的节点下的导图对象的父节点
             MindNetPage page = _target.PageResMgr.GetMntPage(id);
             if (page != null)

@@ -22,9 +22,9 @@ namespace PririRo.Inner
             try
             {
                 pFileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-                BinaryReader r = new BinaryReader(pFileStream);
-                r.BaseStream.Seek(0, SeekOrigin.Begin);    //将文件指针设置到文件开
-                pReadByte = r.ReadBytes((int)r.BaseStream.Length);
+                BinaryReader reader = new BinaryReader(pFileStream);
+                reader.BaseStream.Seek(0, SeekOrigin.Begin);    //将文件指针设置到文件开
+                pReadByte = reader.ReadBytes((int)reader.BaseStream.Length);
                 return pReadByte;
             }
             catch
@@ -77,11 +77,11 @@ namespace PririRo.Inner
         /// Re-encodes the bitmap as PNG. The bitmap passed in is disposed here, so the caller must
         /// not use it afterwards.
         /// </summary>
-        public static System.Windows.Controls.Image Bitmap2Image(System.Drawing.Bitmap Bi)
+        public static System.Windows.Controls.Image Bitmap2Image(System.Drawing.Bitmap bitmap)
         {
             // ビットマップオブジェクトをバイト配列に変換
             MemoryStream memoryStream = new MemoryStream();
-            Bi.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
+            bitmap.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
 
             // バイト配列からWPF対応の画像を作成
             BitmapImage bitmapImage = new BitmapImage();
@@ -93,7 +93,7 @@ namespace PririRo.Inner
             memoryStream.Dispose();
 
             // ビットマップを破棄
-            Bi.Dispose();
+            bitmap.Dispose();
 
             // 画像コントロールを作成して画像を設定
             System.Windows.Controls.Image img = new System.Windows.Controls.Image();
@@ -110,7 +110,7 @@ namespace PririRo.Inner
             try
             {
                 stream = new MemoryStream(Bytes);
-                using (System.Drawing.Bitmap image = new System.Drawing.Bitmap((System.IO.Stream)stream))
+                using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(stream))
                 {
                     return (System.Drawing.Bitmap)image.Clone();
                 }
@@ -134,7 +134,7 @@ namespace PririRo.Inner
         /// <summary>
         /// Bitmap→バイト配列
         /// </summary>
-        public static Byte[] BitmapToBytes(System.Drawing.Bitmap Bitmap)
+        public static Byte[] BitmapToBytes(System.Drawing.Bitmap bitmap)
         {
             MemoryStream stream = null;
             try
@@ -142,12 +142,8 @@ namespace PririRo.Inner
                 stream = new MemoryStream();
                 // Saving in RawFormat keeps the bitmap's own encoding rather than converting it. A
                 // bitmap made in memory has no encoder for its format, so it is saved as PNG.
-                Bitmap.Save(stream, Bitmap.RawFormat.Equals(ImageFormat.MemoryBmp) ? ImageFormat.Png : Bitmap.RawFormat);
-                Byte[] byteArray = new Byte[stream.Length];
-
-                byteArray = stream.ToArray();
-
-                return byteArray;
+                bitmap.Save(stream, bitmap.RawFormat.Equals(ImageFormat.MemoryBmp) ? ImageFormat.Png : bitmap.RawFormat);
+                return stream.ToArray();
             }
             catch (ArgumentNullException ex)
             {
@@ -166,8 +162,8 @@ namespace PririRo.Inner
         /// </summary>
         public static string GetExImagePath(string identifier)
         {
-            string vale = ZipPath.tempFilePath + @"\image";
-            string path = vale + "\\" + identifier;
+            string imageDir = ZipPath.tempFilePath + @"\image";
+            string path = imageDir + "\\" + identifier;
             if (!System.IO.File.Exists(path))
             {
                 return "";
@@ -181,14 +177,14 @@ namespace PririRo.Inner
         /// </summary>
         public static string CreateExImagePath(string identifier)
         {
-            string vale = ZipPath.tempFilePath + @"\image";
+            string imageDir = ZipPath.tempFilePath + @"\image";
 
 
-            if (!System.IO.Directory.Exists(vale))
+            if (!System.IO.Directory.Exists(imageDir))
             {
-                System.IO.Directory.CreateDirectory(vale);
+                System.IO.Directory.CreateDirectory(imageDir);
             }
-            string path = vale + "\\" + identifier;
+            string path = imageDir + "\\" + identifier;
 
             return path;
         }

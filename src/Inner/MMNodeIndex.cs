@@ -27,10 +27,9 @@ namespace PririRo.Inner
         /// </summary>
         public bool EqualsTo(MMNodeIndex nodeIndex)
         {
-            bool equal = (nodeIndex.TotalIndex == this.TotalIndex 
+            return (nodeIndex.TotalIndex == this.TotalIndex 
                 && nodeIndex.LeftIndex == this.LeftIndex
                 && nodeIndex.RightIndex == this.RightIndex);
-            return equal;
         }
     }
 }

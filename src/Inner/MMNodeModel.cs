@@ -80,24 +80,24 @@ namespace PririRo.Inner
                     // imageSize holds text like "{Width=120, Height=80}". The outer braces are
                     // stripped, and each "key=value" pair is parsed, giving a size of 120 by 80. A
                     // key that is missing leaves that dimension at 0.
-                    var FileAttributes0 = nodeTable.imageSize.Substring(1, nodeTable.imageSize.Length - 2);
+                    var sizeText = nodeTable.imageSize.Substring(1, nodeTable.imageSize.Length - 2);
                     //Size
                     int width = 0, height = 0;
-                    string[] FileAttributes1 = FileAttributes0.Split(new char[] { ',' },
+                    string[] sizeParts = sizeText.Split(new char[] { ',' },
                         StringSplitOptions.RemoveEmptyEntries);
-                    foreach (string FileAttribute1 in FileAttributes1)
+                    foreach (string sizePart in sizeParts)
                     {
-                        string[] FileAttributes2 = FileAttribute1.Trim().Split(new char[] { '=' },
+                        string[] keyValue = sizePart.Trim().Split(new char[] { '=' },
                             StringSplitOptions.RemoveEmptyEntries);
-                        if (FileAttributes2.Length == 2)
+                        if (keyValue.Length == 2)
                         {
-                            if (FileAttributes2[0].Trim().Equals("Width"))
+                            if (keyValue[0].Trim().Equals("Width"))
                             {
-                                width = Convert.ToInt32(FileAttributes2[1].Trim());
+                                width = Convert.ToInt32(keyValue[1].Trim());
                             }
-                            else if (FileAttributes2[0].Trim().Equals("Height"))
+                            else if (keyValue[0].Trim().Equals("Height"))
                             {
-                                height = Convert.ToInt32(FileAttributes2[1].Trim());
+                                height = Convert.ToInt32(keyValue[1].Trim());
                             }
                         }
                     }
@@ -138,9 +138,7 @@ namespace PririRo.Inner
             var list = cmd.ExecuteQuery<NodeTable>();
             if (list == null || list.Count == 0)
                 return null;
-            NodeTable nodeTable = list[0];
-            MMNodeModel nodeModel = new MMNodeModel(nodeTable);
-            return nodeModel;
+            return new MMNodeModel(list[0]);
         }
 
         // 拷贝节点

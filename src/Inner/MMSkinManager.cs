@@ -31,10 +31,10 @@ namespace PririRo.Inner
 
         internal void LoadData()
         {
-            string fileName = "VerticalSkin_1_0.xml";
-            string fileName2 = "VerticalSkin_1_0.xml";
-            NormalSkins = GetSkinModelFromXml(fileName);
-            ClassicalSkins = GetSkinModelFromXml(fileName2);
+            string normalFileName = "VerticalSkin_1_0.xml";
+            string classicalFileName = "VerticalSkin_1_0.xml";
+            NormalSkins = GetSkinModelFromXml(normalFileName);
+            ClassicalSkins = GetSkinModelFromXml(classicalFileName);
         }
 
         /// <summary>
@@ -54,12 +54,11 @@ namespace PririRo.Inner
                 }
                 // The format is "#AARRGGBB": pairs at offsets 1, 3, 5 and 7 become alpha, red,
                 // green and blue. For example, "#FF102030" gives A=255, R=16, G=32, B=48.
-                Color aColor = Color.FromArgb(
+                return Color.FromArgb(
                     Int32.Parse(strHxColor.Substring(1, 2), System.Globalization.NumberStyles.AllowHexSpecifier),
                     Int32.Parse(strHxColor.Substring(3, 2), System.Globalization.NumberStyles.AllowHexSpecifier),
                     Int32.Parse(strHxColor.Substring(5, 2), System.Globalization.NumberStyles.AllowHexSpecifier),
                     Int32.Parse(strHxColor.Substring(7, 2), System.Globalization.NumberStyles.AllowHexSpecifier));
-                return aColor;
             }
             catch
             {
@@ -74,7 +73,7 @@ namespace PririRo.Inner
         internal static MMSkinModel GetSkinModel(MMMapModel mapModel)
         {
             MMSkinManager smg = GetInstance();
-            var skins = new List<MMSkinModel>();
+            List<MMSkinModel> skins;
             if (mapModel.layoutType == PageLayoutType.Classical)
                 skins = smg.ClassicalSkins;
             else

@@ -61,10 +61,10 @@ namespace PririRo.Inner
         }
 
         /// <summary>
-        /// 模板选择窗口。启动时（value 为 true）新建的工作区窗口一直运行到关闭；
+        /// 模板选择窗口。启动时（isStartup 为 true）新建的工作区窗口一直运行到关闭；
         /// 不选模板关闭窗口则什么都不打开
         /// </summary>
-        internal void ShowModelForm(bool value)
+        internal void ShowModelForm(bool isStartup)
         {
             PageLayoutType layoutType;
             MMLineType lineType;
@@ -76,7 +76,7 @@ namespace PririRo.Inner
             }
             MindNet mindNet = ApplyModel(layoutType, lineType);
             if (mindNet == null) return;
-            if (value)
+            if (isStartup)
             {
                 MMZGIOMgr.Track(MMZGIOMgr.Event_RunApp_Successed_ShowMainForm);
                 Application.Run(mindNet);
