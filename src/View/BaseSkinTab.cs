@@ -110,8 +110,6 @@ namespace PririRo.View
             // it were that wide.
             int col2_X = leftSpace + Models[0].Width + centerSapce;
 
-            int top_Y = topSapce;
-
             int crtColNumber = 0;//当前主题的列号，0-左列，1-右列
             int crtRowNumber = 0;//当前主题的行号，0,1,2,3,4,...
 

@@ -56,7 +56,7 @@ namespace PririRo.View
                 _nodeOrgPos = Parent.Location;
                 _nodeOrgSize = Parent.Size;
                 // Example: a 120x60 control gives a ratio of 0.5.
-                _xyRatio = (double)Height / (double)Width;
+                _xyRatio = (double)Height / Width;
             }
         }
 

@@ -136,7 +136,7 @@ namespace PririRo.View
 
         internal Pen GetPen(Color lineColor)
         {
-            float width = (float)Math.Max(1, (Level == 1 ? 2 : 1) * ParentPage.RotateRatio);
+            float width = (float)Math.Max(1, (Level == 1 ? 2 : 1) * ParentPage.ZoomRatio);
             return new Pen(lineColor, width);
         }
 
@@ -373,7 +373,7 @@ namespace PririRo.View
         internal void AddCtrlInfo(string ctrlName, string info)
         {
             // 缩放状态下记录的尺寸换算回原始比例
-            double ratio = ParentPage.RotateRatio;
+            double ratio = ParentPage.ZoomRatio;
             if (ratio != 1)
             {
                 info = string.Join(",", info.Split(',').Select(v => (double.Parse(v, CultureInfo.InvariantCulture) / ratio).ToString(CultureInfo.InvariantCulture)));

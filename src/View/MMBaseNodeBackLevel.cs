@@ -203,9 +203,9 @@ namespace PririRo.View
             else
             {
                 int defRadius = 4;
-                // Scaled by ParentPage.RotateRatio, truncated, then floored at 1. Example: a ratio
+                // Scaled by ParentPage.ZoomRatio, truncated, then floored at 1. Example: a ratio
                 // of 1.5 gives 6, and a ratio of 0.2 gives 0, which is raised to 1.
-                int crtRadius = (int)(defRadius * _targetNode.ParentPage.RotateRatio);
+                int crtRadius = (int)(defRadius * _targetNode.ParentPage.ZoomRatio);
                 crtRadius = crtRadius < 1 ? 1 : crtRadius;
                 return crtRadius;
             }

@@ -157,11 +157,11 @@ namespace PririRo.View
                         this.ParentPage.IsOnMoveNode = true;//标记当前节点正在进行节点的移动操作
                     }
                     //获取节点的插入位置
-                    Point orPoint = new Point(this.ParentPage.MoveHelper.Location.X + ImageCtrl.Location.X + _mouseDownPosInImageCtrl.X
+                    Point hitTestPoint = new Point(this.ParentPage.MoveHelper.Location.X + ImageCtrl.Location.X + _mouseDownPosInImageCtrl.X
                             , this.ParentPage.MoveHelper.Location.Y + ImageCtrl.Location.Y + _mouseDownPosInImageCtrl.Y);
                     // The probe point is the spot under the cursor inside the helper: helper
                     // location plus ImageCtrl offset plus the press position within ImageCtrl.
-                    this._currMoveTargetNode = SelectMoveTargetNode(orPoint);
+                    this._currMoveTargetNode = SelectMoveTargetNode(hitTestPoint);
                     if (this._currMoveTargetNode != null)
                     {
                         // Label and Image targets never get the tip. Mouse-up applies the same
@@ -174,7 +174,7 @@ namespace PririRo.View
                     // changed the index.
                     MMNodeIndex oldIndex = GetNodeIndex();
 
-                    MMNodeIndex crtIndex = this.ParentPage.LayoutHelper.GetNodeInsertIndexWithMousePosition(this, orPoint, _nodeOrPos);
+                    MMNodeIndex crtIndex = this.ParentPage.LayoutHelper.GetNodeInsertIndexWithMousePosition(this, hitTestPoint, _nodeOrPos);
 
                     // Reorder only when some index part is non-negative and the
                     // TotalIndex/LeftIndex pair or RightIndex differs from the current one. This
@@ -356,11 +356,11 @@ namespace PririRo.View
                 int w = ImageCtrl.BackgroundImage.Width;
                 int h = ImageCtrl.BackgroundImage.Height;
                 // Holds height divided by width.
-                double XDivYRatio = (double)ImageOrgSize.Height / (double)ImageOrgSize.Width;
+                double yDivXRatio = (double)ImageOrgSize.Height / ImageOrgSize.Width;
                 if (w > maxWidth)
                 {
                     w = maxWidth;
-                    h = (int)(w * XDivYRatio);
+                    h = (int)(w * yDivXRatio);
                 }
                 ImageCtrl.Size = new Size(w, h);
             }

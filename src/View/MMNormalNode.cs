@@ -115,10 +115,10 @@ namespace PririRo.View
             int backBtnSize = ParentPage.LayoutHelper.BackBtnSize;
             ChildMapReturnBtn = new PictureBox { Size = new Size(backBtnSize * 2, backBtnSize), BackColor = Color.SteelBlue, Cursor = Cursors.Hand, Visible = false };
             Util.AddToolTip(ChildMapReturnBtn, "返回父导图");
-            ChildMapReturnBtn.Click += (s, e) => ParentPage.Target.OpenMap(((MMMapModel)ParentPage.MapModel.sourceNodeModel.mapModel).identifier);
+            ChildMapReturnBtn.Click += (s, e) => ParentPage.Target.OpenMap(ParentPage.MapModel.sourceNodeModel.mapModel.identifier);
             ChildMapSign = new PictureBox { Size = new Size(backBtnSize, backBtnSize), BackColor = Color.Orange, Cursor = Cursors.Hand };
             Util.AddToolTip(ChildMapSign, "打开子导图");
-            ChildMapSign.Click += (s, e) => ParentPage.Target.OpenMap(((MMMapModel)NodeModel.contentMapModels[0]).identifier);
+            ChildMapSign.Click += (s, e) => ParentPage.Target.OpenMap(NodeModel.contentMapModels[0].identifier);
             ContainsChildMap = NodeModel.contentMapModels != null && NodeModel.contentMapModels.Count > 0;
 
             // 文字控件与按钮盖在背景控件上，位置相对于节点
@@ -198,13 +198,13 @@ namespace PririRo.View
             // 折叠时显示 +，展开时显示 -
             Graphics g = e.Graphics;
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            int s = ExpendButton.Width - 1, m = s / 2;
+            int size = ExpendButton.Width - 1, mid = size / 2;
             using (Pen pen = new Pen(Color.Gray))
             {
-                g.FillEllipse(Brushes.White, 0, 0, s, s);
-                g.DrawEllipse(pen, 0, 0, s, s);
-                g.DrawLine(pen, 3, m, s - 3, m);
-                if (IsFold) g.DrawLine(pen, m, 3, m, s - 3);
+                g.FillEllipse(Brushes.White, 0, 0, size, size);
+                g.DrawEllipse(pen, 0, 0, size, size);
+                g.DrawLine(pen, 3, mid, size - 3, mid);
+                if (IsFold) g.DrawLine(pen, mid, 3, mid, size - 3);
             }
         }
 
@@ -222,7 +222,7 @@ namespace PririRo.View
             {
                 width = defContentMaxWidth;
             }
-            ContentLabel.MaximumSize = new Size((int)(width * ParentPage.RotateRatio), 0);
+            ContentLabel.MaximumSize = new Size((int)(width * ParentPage.ZoomRatio), 0);
             CtrlOrgInfo["MaxWidth"] = width + ",0,0,0,0";
         }
 

@@ -14,7 +14,7 @@ namespace PririRo.View
     internal partial class MindNet : Form
     {
         #region MindNet
-        private const int WM_COPYDATA = 0x4A;
+        internal const int WM_COPYDATA = 0x4A;
         private static Color tabNormalColor = Color.FromArgb(228, 226, 229);
         private static Color tabSelectColor = Color.White;
         private static double zoomStep = 0.1;
@@ -542,13 +542,13 @@ namespace PririRo.View
         private void toolBtn_ZoomIn_Click(object sender, EventArgs e)
         {
             if (CurrentPage == null) return;
-            CurrentPage.Zoom(Math.Min(zoomMax, Math.Round(CurrentPage.RotateRatio + zoomStep, 1)));
+            CurrentPage.Zoom(Math.Min(zoomMax, Math.Round(CurrentPage.ZoomRatio + zoomStep, 1)));
         }
 
         private void toolBtn_ZoomOut_Click(object sender, EventArgs e)
         {
             if (CurrentPage == null) return;
-            CurrentPage.Zoom(Math.Max(zoomMin, Math.Round(CurrentPage.RotateRatio - zoomStep, 1)));
+            CurrentPage.Zoom(Math.Max(zoomMin, Math.Round(CurrentPage.ZoomRatio - zoomStep, 1)));
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace PririRo.View
             Target = target;
             MapModel = mapModel;
             AutoScroll = true;
-            RotateRatio = 1;
+            ZoomRatio = 1;
             UndoMG = new MMUndoManager();
 
             PictureBox = new MMPictureBox();
@@ -53,7 +53,7 @@ namespace PririRo.View
         internal AddNodeHelper AddNodeHelper { get; set; }
         internal MMUndoManager UndoMG { get; set; }
         internal bool IsOnMoveNode { get; set; }
-        internal double RotateRatio { get; set; }
+        internal double ZoomRatio { get; set; }
 
         private MMSkinModel _skin;
         private NodeMoveTipLable _moveTipLable;
@@ -128,15 +128,15 @@ namespace PririRo.View
             parentModel.AddSubModel(model, nodeIndex);
             MMBaseNode parentNode = parentModel.NodeControl;
             // 新节点按原始大小创建并记录，再缩放到当前比例；其他节点的记录不变
-            double ratio = RotateRatio;
-            RotateRatio = 1;
+            double ratio = ZoomRatio;
+            ZoomRatio = 1;
             List<MMBaseNode> added = new List<MMBaseNode>();
             addNodes(CreateNodeCtrl(model, parentNode), added);
             parentNode.IsFold = false;
             SetNodeVisible(parentNode);
             ReflushLayout();
             foreach (MMBaseNode node in added) node.RecordOrgCtrlInfo();
-            RotateRatio = ratio;
+            ZoomRatio = ratio;
             if (ratio != 1)
             {
                 foreach (MMBaseNode node in added) node.Zoom(ratio);
@@ -223,13 +223,13 @@ namespace PririRo.View
         //节点自己的颜色优先于皮肤颜色
         private void applyNodeSkin(MMNormalNode node)
         {
-            MMNodeModel m = node.NodeModel;
+            MMNodeModel model = node.NodeModel;
             Color content = node.Type == MMNodeType.Root ? _skin.rootContentColor : node.Type == MMNodeType.Main ? _skin.mainContentColor : _skin.normalContentColor;
             Color border = node.Type == MMNodeType.Root ? _skin.rootBorderColor : node.Type == MMNodeType.Main ? _skin.mainBorderColor : _skin.normalBorderColor;
             Color text = node.Type == MMNodeType.Root ? _skin.rootTextColor : node.Type == MMNodeType.Main ? _skin.mainTextColor : _skin.normalTextColor;
-            node.BackCtrl.SetBackgroundColor(m.contentColor != Color.Empty ? m.contentColor : content);
-            node.BackCtrl.SetBorderColor(m.borderColor != Color.Empty ? m.borderColor : border);
-            node.TextBox.ForeColor = node.ContentLabel.ForeColor = m.textColor != Color.Empty ? m.textColor : text;
+            node.BackCtrl.SetBackgroundColor(model.contentColor != Color.Empty ? model.contentColor : content);
+            node.BackCtrl.SetBorderColor(model.borderColor != Color.Empty ? model.borderColor : border);
+            node.TextBox.ForeColor = node.ContentLabel.ForeColor = model.textColor != Color.Empty ? model.textColor : text;
         }
 
         internal void ReflushLayout()
@@ -321,7 +321,7 @@ namespace PririRo.View
 
         internal void Zoom(double ratio)
         {
-            RotateRatio = ratio;
+            ZoomRatio = ratio;
             foreach (MMBaseNode node in GetAllNodes()) node.Zoom(ratio);
             ReflushLayout();
         }

@@ -28,11 +28,11 @@ namespace PririRo.View
       {
         if (_nodeControl != null)
         {
-          var code = _nodeControl.ParentPage.Target.CodeForm;
+          var codeForm = _nodeControl.ParentPage.Target.CodeForm;
           // The popup closes only when the click is outside its screen bounds, so clicks inside it
           // keep it open.
-          if (code != null && !code.IsDisposed && !code.Bounds.Contains(Control.MousePosition)) {
-            code.Close();
+          if (codeForm != null && !codeForm.IsDisposed && !codeForm.Bounds.Contains(Control.MousePosition)) {
+            codeForm.Close();
           }
         }
 

@@ -40,12 +40,9 @@ namespace PririRo.View
       TargetNodeImage.Size = bmp.Size;
       TargetNodeImage.BackgroundImageLayout = ImageLayout.Center;
 
-      var fill_w = 0;
-      var fill_h = 0;
-
       // The image sits at the origin and the control takes the bitmap's size, so no border is
       // filled around it.
-      TargetNodeImage.Location = new Point(fill_w, fill_h);
+      TargetNodeImage.Location = new Point(0, 0);
 
       this.Width = bmp.Width;
       this.Height = bmp.Height;

@@ -64,7 +64,6 @@ namespace PririRo.View
 
             // The cached paths and side strips depend on the control size, so they are rebuilt on
             // each resize. OnPaint only reuses them.
-            Rectangle rect = ClientRectangle;
            
             //填充区域
             _backGroundpath = getFillPath();
@@ -74,7 +73,7 @@ namespace PririRo.View
 
             MouseHoverBorderPath = GetFocuBorderPath();
 
-            reflushRightSideRect();
+            reflushSideRects();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -245,10 +244,10 @@ namespace PririRo.View
                 }
                 else
                 {
-                    // Any other left press starts a node move. _flag makes the first real drag
-                    // step collapse the children once.
+                    // Any other left press starts a node move. _isFirstMove makes the first real
+                    // drag step collapse the children once.
                     _isMouseDown = true;
-                    _flag = true;
+                    _isFirstMove = true;
 
                     // The root (Level 0) gets no move helper, and MouseMove returns early for it.
                     if (TargetNode.Level != 0)
@@ -304,34 +303,31 @@ namespace PririRo.View
                     TargetNode.ParentPage.SetDrawConnectPathImage();
 
                     // Horizontal screen offset from the press. For example, with a 100 px box and
-                    // a drag 20 px left, resui is -20, the left-edge width is 120, and the node
+                    // a drag 20 px left, offsetX is -20, the left-edge width is 120, and the node
                     // moves 20 px left so its right edge stays put.
-                    int resui = (_currMouseScreenPos.X - _mouseDownPos.X);
-                    int u = 0;
-                    int v = 0;
+                    int offsetX = (_currMouseScreenPos.X - _mouseDownPos.X);
+                    int newWidth = 0;
                     if (_isDownInLeftSideRegion)
                     {
                         // Past the minimum width the node stops moving, so its right edge stays put.
-                        resui = Math.Min(resui, _textBoxorSize.Width - TargetNode.TextBoxMinWidth);
-                        v = _contentLableOrMaxWidth - resui;
-                        u = _textBoxorSize.Width - resui;
-                        TargetNode.Location = new Point(_targetNodeorPosition.X + resui, _targetNodeorPosition.Y);
+                        offsetX = Math.Min(offsetX, _textBoxorSize.Width - TargetNode.TextBoxMinWidth);
+                        newWidth = _textBoxorSize.Width - offsetX;
+                        TargetNode.Location = new Point(_targetNodeorPosition.X + offsetX, _targetNodeorPosition.Y);
                     }
                     else if (_isDownInRightSideRegion)
                     {
-                        v = _contentLableOrMaxWidth + resui;
-                        u = _textBoxorSize.Width + resui;
+                        newWidth = _textBoxorSize.Width + offsetX;
                     }
 
                     //调整文本控件的尺寸
                     TargetNode.TextBoxSizeChangEnable = false;
-                    // The width is clamped to TextBoxMinWidth: u = 30 with a minimum of 50 gives t
-                    // = 50 and a label max width of 53. A height of 0 in MaximumSize leaves the
-                    // height unlimited.
-                    int t = u < TargetNode.TextBoxMinWidth ? TargetNode.TextBoxMinWidth : u;
+                    // The width is clamped to TextBoxMinWidth: newWidth = 30 with a minimum of 50
+                    // gives textBoxWidth = 50 and a label max width of 53. A height of 0 in
+                    // MaximumSize leaves the height unlimited.
+                    int textBoxWidth = newWidth < TargetNode.TextBoxMinWidth ? TargetNode.TextBoxMinWidth : newWidth;
 
-                    TargetNode.ContentLabel.MaximumSize = new Size(t + 3, 0);
-                    TargetNode.TextBox.Size = new Size(t, TargetNode.ContentLabel.Height);
+                    TargetNode.ContentLabel.MaximumSize = new Size(textBoxWidth + 3, 0);
+                    TargetNode.TextBox.Size = new Size(textBoxWidth, TargetNode.ContentLabel.Height);
 
                 }
                 else if (_isMouseDown)
@@ -339,17 +335,17 @@ namespace PririRo.View
                     // The root node cannot be moved.
                     if (TargetNode.Level == 0) return;
 
-                    int detaX = (_currMouseScreenPos.X - _mouseDownPos.X);
-                    int dectaY = (_currMouseScreenPos.Y - _mouseDownPos.Y);
+                    int deltaX = (_currMouseScreenPos.X - _mouseDownPos.X);
+                    int deltaY = (_currMouseScreenPos.Y - _mouseDownPos.Y);
 
                     // The helper keeps its starting offset from the cursor.
-                    TargetNode.ParentPage.MoveHelper.Location = new Point(_movePictureBoxOrPos.X + detaX, _movePictureBoxOrPos.Y + dectaY);
+                    TargetNode.ParentPage.MoveHelper.Location = new Point(_movePictureBoxOrPos.X + deltaX, _movePictureBoxOrPos.Y + deltaY);
 
                     TargetNode.ParentPage.MoveHelper.BringToFront();
 
                     // Moves of 5 pixels or less on both axes count as jitter. (3,4) does not start
                     // a drag, while (6,0) hides the node and starts one.
-                    if (Math.Abs(detaX) > 5 || Math.Abs(dectaY) > 5)
+                    if (Math.Abs(deltaX) > 5 || Math.Abs(deltaY) > 5)
                     {
                         Cursor.Current = Cursors.SizeAll;
 
@@ -361,21 +357,21 @@ namespace PririRo.View
                         TargetNode.ParentPage.IsOnMoveNode = true;
 
                         // Children are hidden and layout redone only once per drag.
-                        if (_flag)
+                        if (_isFirstMove)
                         {
                             TargetNode.SetChildNodesVisible(false);
                             TargetNode.ParentPage.ReflushLayout();
                             TargetNode.ParentPage.DrawConnectPaths();
-                            _flag = false;
+                            _isFirstMove = false;
                         }
                     }
 
                     // Hit-test point = helper position plus where the press landed in the node, so
                     // it tracks the grabbed point rather than the helper's corner.
-                    Point moveHelperPos = new Point(TargetNode.ParentPage.MoveHelper.Location.X + _mouseDownPosInBack.X,
+                    Point hitTestPoint = new Point(TargetNode.ParentPage.MoveHelper.Location.X + _mouseDownPosInBack.X,
                         TargetNode.ParentPage.MoveHelper.Location.Y + _mouseDownPosInBack.Y);
                     //显示鼠标移动过程中的目标节点
-                   _currMoveTargetNode = TargetNode.SelectMoveTargetNode(moveHelperPos);
+                   _currMoveTargetNode = TargetNode.SelectMoveTargetNode(hitTestPoint);
                     if (_currMoveTargetNode != null)
                     {
                         _currMoveNodeBorderColor = _currMoveTargetNode.BackCtrl.NormalBorderColor;
@@ -387,24 +383,24 @@ namespace PririRo.View
                     try
                     {
                         //插入子节点改变顺序
-                        int idx1 = -1;
-                        int idx2 = -1;
+                        int leftIndex = -1;
+                        int rightIndex = -1;
 
                         // An index stays -1 when the list is null or does not contain the target.
                         if (TargetNode.ParentNode.LeftChilds != null && TargetNode.ParentNode.LeftChilds.Contains(_currMoveTargetNode))
                         {
-                            idx1 = TargetNode.ParentNode.LeftChilds.IndexOf(_currMoveTargetNode);
+                            leftIndex = TargetNode.ParentNode.LeftChilds.IndexOf(_currMoveTargetNode);
                         }
 
 
                         if (TargetNode.ParentNode.RightChilds != null && TargetNode.ParentNode.RightChilds.Contains(_currMoveTargetNode))
                         {
-                            idx2 = TargetNode.ParentNode.RightChilds.IndexOf(_currMoveTargetNode);
+                            rightIndex = TargetNode.ParentNode.RightChilds.IndexOf(_currMoveTargetNode);
                         }
 
-                        MMNodeIndex orgIndex = new MMNodeIndex(idx1, idx2, TargetNode.ParentNode.Childs.IndexOf(TargetNode));
+                        MMNodeIndex orgIndex = new MMNodeIndex(leftIndex, rightIndex, TargetNode.ParentNode.Childs.IndexOf(TargetNode));
 
-                        MMNodeIndex currNodeIndex = TargetNode.ParentPage.LayoutHelper.GetNodeInsertIndexWithMousePosition(TargetNode, moveHelperPos, _nodeSourcePosition);
+                        MMNodeIndex currNodeIndex = TargetNode.ParentPage.LayoutHelper.GetNodeInsertIndexWithMousePosition(TargetNode, hitTestPoint, _nodeSourcePosition);
                         // A null result means no reorder for this step.
                         if (currNodeIndex == null)
                             return;
@@ -576,16 +572,16 @@ namespace PririRo.View
         {
         }
 
-        private void reflushRightSideRect()
+        private void reflushSideRects()
         {
             _sideRects = new List<Rectangle>();
             // Each strip is defSideWidth (3) pixels wide. At width 100 the right strip covers x 97
             // to 99. The right strip must stay at index 0 and the left at index 1.
-            Rectangle rect1 = new Rectangle(this.Width - defSideWidth, 0 , defSideWidth, this.Height);
-            Rectangle rect2 = new Rectangle(0, 0 , defSideWidth, this.Height);
+            Rectangle rightRect = new Rectangle(this.Width - defSideWidth, 0 , defSideWidth, this.Height);
+            Rectangle leftRect = new Rectangle(0, 0 , defSideWidth, this.Height);
 
-            _sideRects.Add(rect1);
-            _sideRects.Add(rect2);
+            _sideRects.Add(rightRect);
+            _sideRects.Add(leftRect);
 
         }
 
@@ -616,7 +612,7 @@ namespace PririRo.View
         /// <summary>
         /// Set on each move press and cleared after the first step past the 5-pixel threshold.
         /// </summary>
-        private bool _flag;//第一次发生鼠标移动时调用
+        private bool _isFirstMove;//第一次发生鼠标移动时调用
         private static int defSideWidth = 3;
         #endregion
     }

@@ -32,8 +32,7 @@ namespace PririRo.View
       _resTable = new Dictionary<MMMapModel, List<MMNodeModel>>();
       foreach (var data in dataList)
       {
-        var node = createTreeNode(data);
-        _treeView.Nodes.Add(node);
+        _treeView.Nodes.Add(createTreeNode(data));
         // Dictionary.Add throws on a repeated map model, and the tree node added just before it
         // stays in place.
         _resTable.Add(data.mapModel, data.nodeModels);
@@ -53,8 +52,7 @@ namespace PririRo.View
       ret.SelectedImageIndex = 1;
       foreach (var model in data.nodeModels)
       {
-        var tmpNode = createSingleNode(model.nodeString, model.identifier);
-        ret.Nodes.Add(tmpNode);
+        ret.Nodes.Add(createSingleNode(model.nodeString, model.identifier));
       }
       return ret;
     }

@@ -100,8 +100,7 @@ namespace PririRo.View
                 // container for the two to line up.
                 tab.SkinPictureFrame.Location = this.Location;
                 tab.SkinPictureFrame.Show();
-                BaseSkinTab btab = (BaseSkinTab)this.Parent.Parent;
-                btab.TargetMindNet.ChangeCurrPageSkin(_tabID, _id);
+                tab.TargetMindNet.ChangeCurrPageSkin(_tabID, _id);
             }
         }
 
