@@ -92,8 +92,7 @@ namespace PririRo
         /// </summary>
         public static void RecordPage(String action)
         {
-            String countly_str = action;
-            CountlySDK.Countly.RecordEvent(countly_str);
+            CountlySDK.Countly.RecordEvent(action);
             tracker.TrackEventAsync(action, "", client);
         }
 
@@ -114,8 +113,8 @@ namespace PririRo
             {
                 recordCount = trackModel.normalNodeCount.ToString();
             }
-            String catogory = Track_Event_Action_Create_Node_Count + recordCount;
-            RecordEvent(Track_Event_Category_Create_Node, catogory);
+            String action = Track_Event_Action_Create_Node_Count + recordCount;
+            RecordEvent(Track_Event_Category_Create_Node, action);
             // Saved after each increment so the count survives a restart.
             PririRo.Inner.ConfigHelper.UpdateTrackModel(trackModel);
         }
@@ -133,8 +132,8 @@ namespace PririRo
             {
                 recordCount = trackModel.labelNodeCount.ToString();
             }
-            String catogory = Track_Event_Action_Create_Comment_Count + recordCount;
-            RecordEvent(Track_Event_Category_Create_Comment, catogory);
+            String action = Track_Event_Action_Create_Comment_Count + recordCount;
+            RecordEvent(Track_Event_Category_Create_Comment, action);
             PririRo.Inner.ConfigHelper.UpdateTrackModel(trackModel);
         }
 
@@ -151,8 +150,8 @@ namespace PririRo
             {
                 recordCount = trackModel.fileCount.ToString();
             }
-            String catogory = Track_Event_Action_Create_Map_Count + recordCount;
-            RecordEvent(Track_Event_Category_Create_Map, catogory);
+            String action = Track_Event_Action_Create_Map_Count + recordCount;
+            RecordEvent(Track_Event_Category_Create_Map, action);
             PririRo.Inner.ConfigHelper.UpdateTrackModel(trackModel);
         }
     }

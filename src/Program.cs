@@ -51,7 +51,7 @@ namespace PririRo
         {
             bool createdNew;
 
-            var m = new System.Threading.Mutex(true, Application.ProductName, out createdNew);
+            var productMutex = new System.Threading.Mutex(true, Application.ProductName, out createdNew);
             // Arguments are rejoined with spaces, so an unquoted path split by the shell becomes
             // one path again: {"C:\My", "Map.mindnet"} gives "C:\My Map.mindnet".
             String arg = "";
@@ -63,12 +63,12 @@ namespace PririRo
                 }
                 arg = arg.Trim();
             }
-            bool flag = true;
-            // flag is false when another process already owns "ONLYONETASK", meaning an instance
-            // is running.
-            System.Threading.Mutex mutex = new System.Threading.Mutex(true, "ONLYONETASK", out flag);
+            bool createdTaskMutex = true;
+            // createdTaskMutex is false when another process already owns "ONLYONETASK", meaning an
+            // instance is running.
+            System.Threading.Mutex mutex = new System.Threading.Mutex(true, "ONLYONETASK", out createdTaskMutex);
 
-            if (!flag)
+            if (!createdTaskMutex)
             {
                 // A second launch without a file argument exits without doing anything.
                 if (arg.Length > 0)
@@ -88,10 +88,9 @@ namespace PririRo
                                 // UTF-16, two bytes per character, with the terminating null.
                                 cds.cbData = (arg.Length + 1) * 2;
                                 IntPtr ptr = ps[i].MainWindowHandle;
-                                // 0x4A is WM_COPYDATA. SendMessage blocks until the running
-                                // instance has handled it, and the marshalled string lives only
-                                // for the call.
-                                SendMessage(ptr, 0x4A, IntPtr.Zero, ref cds);
+                                // SendMessage blocks until the running instance has handled it,
+                                // and the marshalled string lives only for the call.
+                                SendMessage(ptr, MindNet.WM_COPYDATA, IntPtr.Zero, ref cds);
                             }
                             catch (Exception err)
                             {
@@ -123,7 +122,6 @@ namespace PririRo
                 try { registerFileType(); } catch (DllNotFoundException) { }
                 LoadingForm loading = new LoadingForm();
                 loading.Show();
-                String[] cmdLine = System.Environment.GetCommandLineArgs();
                 // A file argument opens that file directly, bypassing the last-workspace and
                 // template-chooser logic.
                 if (arg.Length > 0)
@@ -257,7 +255,6 @@ namespace PririRo
                 regInfo.ExtendName = ".mindnet";
                 regInfo.IconPath = Application.ExecutablePath;
 
-                FileTypeRegister register = new FileTypeRegister();
                 FileTypeRegister.RegisterFileType(regInfo);
                 // 0x08000000 is SHCNE_ASSOCCHANGED; it makes Explorer refresh icons for the new
                 // association.
