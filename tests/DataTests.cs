@@ -29,9 +29,9 @@ namespace PririRo.Tests
             return map;
         }
 
-        // J2: a stored workspace comes back from a fresh start with its maps and node trees
+        // A stored workspace comes back from a fresh start with its maps and node trees
         [Fact]
-        public void J2_WorkspaceIsReadBackWithTextSidesFoldWidthsFontAndPicture()
+        public void WorkspaceIsReadBackWithTextSidesFoldWidthsFontAndPicture()
         {
             MMWorkSpaceModel space;
             MMMapModel map = NewSpaceWithMap(out space);
@@ -89,9 +89,9 @@ namespace PririRo.Tests
             Assert.Equal(new Size(30, 20), loadedPicture.contentImage.Size);
         }
 
-        // J2: an id in the settings that matches no workspace gives null (Program then shows the chooser)
+        // An id in the settings that matches no workspace gives null (Program then shows the chooser)
         [Fact]
-        public void J2_UnknownWorkspaceIdGivesNull()
+        public void UnknownWorkspaceIdGivesNull()
         {
             var data = new MMSqliteDataManager(DbPath);
             data.InitData();
@@ -132,9 +132,9 @@ namespace PririRo.Tests
             }
         }
 
-        // J14: deleting a node removes the rows of its subtree and its child maps
+        // Deleting a node removes the rows of its subtree and its child maps
         [Fact]
-        public void J14_DeleteRemovesSubtreeRowsAndChildMaps()
+        public void DeleteRemovesSubtreeRowsAndChildMaps()
         {
             MMWorkSpaceModel space;
             MMMapModel map = NewSpaceWithMap(out space);

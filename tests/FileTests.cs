@@ -92,7 +92,7 @@ namespace PririRo.Tests
             return MMSqliteDataManager.ShareManager().DataBase.ExecuteScalar<int>("select count(*) from \"" + table + "\" where identifier = ?", identifier);
         }
 
-        #region J3 J4 .mindnet 文件
+        #region .mindnet 文件
         [Fact]
         public void ExportThenImport_GivesBackMapsNodesSidesAndPicture()
         {
@@ -167,7 +167,7 @@ namespace PririRo.Tests
         }
         #endregion
 
-        #region J25 文件关联
+        #region 文件关联
         [Fact]
         public void RegisterFileType_RegistersMindNetWithOpenCommand()
         {
@@ -189,7 +189,7 @@ namespace PririRo.Tests
         }
         #endregion
 
-        #region J23 统计
+        #region 统计
         // 记录文件换成新的，返回读出各服务收到的事件的函数
         static Func<string, string[]> UseTrackLog()
         {
@@ -229,7 +229,7 @@ namespace PririRo.Tests
         }
         #endregion
 
-        #region J22 意见反馈
+        #region 意见反馈
         static HttpListener Listen(out string prefix)
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -272,7 +272,7 @@ namespace PririRo.Tests
         }
         #endregion
 
-        #region J24 云端下载
+        #region 云端下载
         static object Node(string id, string map, string parent, int type, string text, string subs, string url)
         {
             return new { identifier = id, mapIdentifier = map, parentIdentifier = parent, nodeType = type, nodeString = text, subNodeIdentifiers = subs, rightNodeIDs = subs,

@@ -13,7 +13,7 @@ using MainForm = PririRo.View.MindNet;
 namespace PririRo.Tests
 {
     /// <summary>
-    /// The map page and its nodes (J6-J17), on a page opened by the main window on a stored map.
+    /// The map page and its nodes, on a page opened by the main window on a stored map.
     /// </summary>
     public class PageTests
     {
@@ -100,7 +100,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J6_PlusOnRootAddsMainNodesOnAlternatingSidesSavedAndJoinedByLines()
+        public void PlusOnRootAddsMainNodesOnAlternatingSidesSavedAndJoinedByLines()
         {
             using (var win = Open(PageLayoutType.Classical, out var page))
             {
@@ -149,7 +149,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J7_NoteButtonAddsSmallerLabelNode()
+        public void NoteButtonAddsSmallerLabelNode()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -167,7 +167,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J8_DoubleClickEditsAndMouseDownOnPageSavesAndRenamesMap()
+        public void DoubleClickEditsAndMouseDownOnPageSavesAndRenamesMap()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -203,7 +203,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J9_DropOntoNodeReparentsSavesAndUndoes()
+        public void DropOntoNodeReparentsSavesAndUndoes()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -320,7 +320,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J10_EdgeDragKeepsWidthPerLayout()
+        public void EdgeDragKeepsWidthPerLayout()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -350,7 +350,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J11_PictureNodeInsertedResizedAndPreviewed()
+        public void PictureNodeInsertedResizedAndPreviewed()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -408,7 +408,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J12_ExpandButtonFoldsChildrenSavedAndOutOfLayout()
+        public void ExpandButtonFoldsChildrenSavedAndOutOfLayout()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -453,7 +453,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J13_AddingUndoneAndRedone()
+        public void AddingUndoneAndRedone()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -531,7 +531,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J14_DeleteRemovesSubtreeAndRows()
+        public void DeleteRemovesSubtreeAndRows()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -550,7 +550,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J15_CopyPasteSubtreeUnderAnotherNode()
+        public void CopyPasteSubtreeUnderAnotherNode()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -574,7 +574,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J16_ChildMapFromNodeMenuAndBack()
+        public void ChildMapFromNodeMenuAndBack()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {
@@ -602,7 +602,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J17_ZoomScalesAndZoomingBackRestores()
+        public void ZoomScalesAndZoomingBackRestores()
         {
             using (var win = Open(PageLayoutType.VertiLayout, out var page))
             {

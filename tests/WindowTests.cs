@@ -90,7 +90,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J1_ChosenTemplateCreatesStoredWorkspaceWithThatLayout()
+        public void ChosenTemplateCreatesStoredWorkspaceWithThatLayout()
         {
             var chooser = new ModelSelectForm();
             chooser.Show();
@@ -127,7 +127,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J18_NewFolderAndMapDraggedIntoItAreStored()
+        public void NewFolderAndMapDraggedIntoItAreStored()
         {
             MindNet form = newWindow();
             var tree = find<TreeView>(form, "treeView_File");
@@ -165,7 +165,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J18_DropOntoOwnDescendantIsRefused()
+        public void DropOntoOwnDescendantIsRefused()
         {
             MindNet form = newWindow();
             var tree = find<TreeView>(form, "treeView_File");
@@ -187,7 +187,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J18_FileMenuJudgesTheRightClickedItem()
+        public void FileMenuJudgesTheRightClickedItem()
         {
             MindNet form = newWindow();
             var tree = find<TreeView>(form, "treeView_File");
@@ -205,7 +205,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J19_TabsFollowOpeningRenamingAndClosing()
+        public void TabsFollowOpeningRenamingAndClosing()
         {
             MindNet form = newWindow();
             var tabs = find<FlowLayoutPanel>(form, "panel_Tabs");
@@ -230,7 +230,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J20_ThumbnailOfEachTabGivesLayoutThatReflushViewMapsBack()
+        public void ThumbnailOfEachTabGivesLayoutThatReflushViewMapsBack()
         {
             MindNet form = newWindow();
             var tool = find<SkinTool>(form, "skinTool");
@@ -285,7 +285,7 @@ namespace PririRo.Tests
         }
 
         [Fact]
-        public void J21_SearchGroupsResultsByMapIgnoringCase()
+        public void SearchGroupsResultsByMapIgnoringCase()
         {
             MindNet form = newWindow();
             var root = (MMMapModel)form.SpaceModel.rootFileModle;
