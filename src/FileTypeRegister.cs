@@ -8,10 +8,6 @@ public class FileTypeRegister
 {
     private const string ClassesKey = @"Software\Classes";
 
-    public FileTypeRegister()
-    {
-    }
-
     /// <summary>
     /// 扩展名键存在即视为已注册
     /// </summary>

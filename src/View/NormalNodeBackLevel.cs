@@ -220,13 +220,12 @@ namespace PririRo.View
                 // which would shift client coordinates under the cursor.
                 _mouseDownPos = Cursor.Position;
 
-                // A press on an edge strip starts a width drag. Location, text box size and label
-                // max width are kept as the baseline for every move.
+                // A press on an edge strip starts a width drag. Location and text box size are kept
+                // as the baseline for every move.
                 if (isMouseInSideRegion(e.Location))
                 {
                     _targetNodeorPosition = TargetNode.Location;
                     _textBoxorSize = TargetNode.TextBox.Size;
-                    _contentLableOrMaxWidth = TargetNode.ContentLabel.MaximumSize.Width;
 
                     _isMouseBorderSizeDown = true;
                     Cursor.Current = Cursors.SizeWE;
@@ -604,7 +603,6 @@ namespace PririRo.View
         private Point _mouseDownPosInBack;
         private bool _orgFold;
         private Size _textBoxorSize;
-        private int _contentLableOrMaxWidth;
         private MMBaseNode _currMoveTargetNode;
         private Color _currMoveNodeBorderColor;
         private MMNormalNode _perMoveTargetNode;
