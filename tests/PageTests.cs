@@ -624,6 +624,14 @@ namespace PririRo.Tests
                 page.Zoom(1);
                 Assert.Equal(box, added.TextBox.Size);
                 Assert.Equal(back, node.BackCtrl.Size);
+
+                // A picture fills its frame at each ratio and zooming back gives its first size.
+                InsertPicture(root, 200, 120);
+                var img = (MMImageNode)root.Childs.Last();
+                page.Zoom(0.9);
+                Assert.Equal(new Size(180, 108), img.ImageCtrl.Size);
+                page.Zoom(1);
+                Assert.Equal(new Size(200, 120), img.ImageCtrl.Size);
             }
         }
 

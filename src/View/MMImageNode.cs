@@ -407,10 +407,12 @@ namespace PririRo.View
             // Replaced on every call, so entries from an earlier call are dropped.
             this.CtrlOrgInfo = new Dictionary<string, string>();
 
-            if (ImageCtrl != null)
-                AddCtrlInfo(ImageCtrl.Name, Util.GetCtrlInfoStr(ImageCtrl));
+            // Zoom sets the bounds in this order. ImageCtrl is anchored in BackCtrl, so it comes
+            // after BackCtrl, or BackCtrl's resize would stretch it once more.
             if (BackCtrl != null)
                 AddCtrlInfo(BackCtrl.Name, Util.GetCtrlInfoStr(BackCtrl));
+            if (ImageCtrl != null)
+                AddCtrlInfo(ImageCtrl.Name, Util.GetCtrlInfoStr(ImageCtrl));
 
             AddCtrlInfo(this.Name, Util.GetCtrlInfoStr(this));
 
